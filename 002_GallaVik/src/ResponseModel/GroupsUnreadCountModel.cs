@@ -1,0 +1,10 @@
+namespace GallaVik.ResponseModel;
+
+/// <summary>
+/// Holds a single unread count.
+/// </summary>
+public class GroupsUnreadCountModel
+{
+    public int UnreadCount { get; set; }
+
+}
