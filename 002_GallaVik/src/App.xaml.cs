@@ -1,4 +1,3 @@
-using Plugin.Firebase.Auth;
 using GallaVik.ApiHandler;
 using GallaVik.DependancyService;
 using GallaVik.Helpers;

@@ -8,7 +8,6 @@ using GallaVik.ResponseModel;
 using GallaVik.ApiHandler;
 using Controls.UserDialogs.Maui;
 using System.Windows.Input;
-using Firebase.Auth;
 using Microsoft.Maui.Controls.PlatformConfiguration;
 using System.Collections.ObjectModel;
 

@@ -5,10 +5,8 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using GallaVik.ResponseModel;
 using Newtonsoft.Json;
-using GallaVik.Services;
 using System.Text;
 using System.Linq;
-using GallaVik.PageModel;
 
 namespace GallaVik.ApiHandler
 {

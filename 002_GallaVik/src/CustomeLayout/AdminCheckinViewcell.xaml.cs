@@ -6,7 +6,6 @@ using GallaVik.Helpers;
 using GallaVik.Model;
 using GallaVik.Pages;
 using GallaVik.ResponseModel;
-using GallaVik.Utill;
 
 namespace GallaVik.CustomeLayout;
 

@@ -1,14 +1,8 @@
-using GallaVik.Behavior;
-using GallaVik.Controls;
 using GallaVik.Helpers;
 using GallaVik.Model;
 using GallaVik.Pages.Admin;
 using GallaVik.ResponseModel;
-using DivisionModel= GallaVik.Model.DivisionModel;
-using BioDataModel = GallaVik.ResponseModel.BioDataModel;
 using Plugin.Maui.Audio;
-using AColor = Android.Graphics.Color;
-using static Java.Interop.JniEnvironment;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using System;
 using GallaVik;
-using GallaVik.Behavior;
 using Microsoft.Maui.Controls;
 using GallaVik.Helpers;
 

@@ -2,7 +2,6 @@ using GallaVik.Helpers;
 using GallaVik.Pages;
 using GallaVik.Pages.Sunrise;
 using GallaVik.ResponseModel;
-using GallaVik.ResponseModel.NewsModel;
 using System.Linq;
 using Color = Microsoft.Maui.Graphics.Color;
 using Colors = Microsoft.Maui.Graphics.Colors;

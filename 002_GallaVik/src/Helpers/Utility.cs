@@ -8,7 +8,7 @@ namespace GallaVik.Helpers
 {
     public static class Utility
     {
-        private static IAudioRecorder _recorder;
+        private static Plugin.Maui.Audio.IAudioRecorder _recorder;
 
         /// <summary>
         /// Builds its own Random on each call. Characters are uppercase A to Z and the digits 0 to
@@ -245,7 +245,7 @@ namespace GallaVik.Helpers
         /// <summary>
         /// Creates one recorder lazily and reuses it on every call.
         /// </summary>
-        public static IAudioRecorder GetRecorder()
+        public static Plugin.Maui.Audio.IAudioRecorder GetRecorder()
         {
             if (_recorder == null)
             {

@@ -4,7 +4,6 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Graphics;
-using GallaVik.Resources.Strings;
 
 namespace GallaVik.Pages;
 

@@ -1,6 +1,5 @@
 using GallaVik.ApiHandler;
 using GallaVik.ResponseModel;
-using GallaVik.Sunrise_Css;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.ComponentModel;

@@ -1,5 +1,4 @@
 using GallaVik.Helpers;
-using GallaVik.Models;
 
 namespace GallaVik.Pages;
 public partial class VoiceRecorder : Mopups.Pages.PopupPage

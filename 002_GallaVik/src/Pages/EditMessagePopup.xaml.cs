@@ -6,7 +6,6 @@ using GallaVik.DependancyService;
 using GallaVik.Helpers;
 using GallaVik.Model;
 using GallaVik.ResponseModel;
-using UniversalToast;
 using Controls.UserDialogs.Maui;
 namespace GallaVik.Pages;
 

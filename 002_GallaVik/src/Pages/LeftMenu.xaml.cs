@@ -1,16 +1,13 @@
 using Controls.UserDialogs.Maui;
 using Newtonsoft.Json;
-using GallaVik.AppModel;
 using GallaVik.ApiHandler;
 using GallaVik.CustomeRenders;
 using GallaVik.DependancyService;
 using GallaVik.Helpers;
 using GallaVik.Pages.Admin;
 using GallaVik.Pages.Resident;
-using GallaVik.Pages.Staff;
 using GallaVik.Pages.Sunrise;
 using GallaVik.ResponseModel;
-using GallaVik.Storage;
 using Constant = GallaVik.Helpers.Constant;
 using DependencyService = Microsoft.Maui.Controls.DependencyService;
 

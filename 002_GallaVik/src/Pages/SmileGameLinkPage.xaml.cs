@@ -8,7 +8,6 @@ using Controls.UserDialogs.Maui;
 using GallaVik.ApiHandler;
 using GallaVik.Helpers;
 using GallaVik.ResponseModel;
-using GallaVik.Resources.Strings;
 namespace GallaVik.Pages;
 
 public partial class SmileGameLinkPage : ContentPage

@@ -1,13 +1,10 @@
 using Controls.UserDialogs.Maui;
 using Microsoft.Maui.Controls.Xaml;
-using OxyPlot;
 using PanCardView;
 using GallaVik.ApiHandler;
-using GallaVik.ComponentNames;
 using GallaVik.DependancyService;
 using GallaVik.GenricMethod;
 using GallaVik.Helpers;
-using GallaVik.Resources;
 using GallaVik.ResponseModel;
 using System;
 using System.Linq;

@@ -2,7 +2,6 @@ using Controls.UserDialogs.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using GallaVik.ApiHandler;
-using GallaVik.ChoosePopup;
 using GallaVik.DependancyService;
 using GallaVik.Helpers;
 using GallaVik.Model;

@@ -40,7 +40,7 @@ namespace GallaVik.Pages.Sunrise
         Editor _messageEntry;
         ListView listView;
         public static INavigation _navigation;
-        Timer _timerForUpdatingMessages;
+        Helpers.Timer _timerForUpdatingMessages;
         MessageModules module;
         HeaderModel objHeaderModel;
         Label lblImageCountInfo;
@@ -369,7 +369,7 @@ namespace GallaVik.Pages.Sunrise
             // Fires on a thread-pool thread, first after 5000 ms and then every 5000 ms.
             // OnAppearing creates a new timer each time and OnDisappearing disposes it, so one
             // poller runs while the page is shown.
-            _timerForUpdatingMessages = new Timer(async o =>
+            _timerForUpdatingMessages = new Helpers.Timer(async o =>
             {
                 try
                 {

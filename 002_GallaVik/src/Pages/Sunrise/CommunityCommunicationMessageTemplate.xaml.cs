@@ -5,7 +5,6 @@ using GallaVik.CustomeRenders;
 using GallaVik.DependancyService;
 using GallaVik.Helpers;
 using GallaVik.Model;
-using GallaVik.Models;
 using GallaVik.ResponseModel;
 using Plugin.DownloadManager;
 using Plugin.DownloadManager.Abstractions;
@@ -13,7 +12,6 @@ using System.IO;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.ApplicationModel;
-using GallaVik.Controller;
 
 namespace GallaVik.Pages.Sunrise
 {

@@ -11,7 +11,6 @@ using System.Linq;
 using Controls.UserDialogs.Maui;
 using Microsoft.Maui.Controls.Xaml;
 using static GallaVik.App;
-using IApplication = Controls.UserDialogs.Maui.IApplication;
 
 namespace GallaVik.Pages.Sunrise;
 [XamlCompilation(XamlCompilationOptions.Compile)]

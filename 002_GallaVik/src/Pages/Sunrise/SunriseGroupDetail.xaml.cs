@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 
 using GallaVik.ApiHandler;
 using GallaVik.Helpers;
-using GallaVik.Pages.SignUp;
 using GallaVik.ResponseModel;
 
 using System;

@@ -9,7 +9,6 @@ using Mopups.Services;
 
 using Newtonsoft.Json;
 
-using Plugin.Firebase.CloudMessaging;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 
@@ -18,14 +17,12 @@ using GallaVik.CustomeLayout;
 using GallaVik.DependancyService;
 using GallaVik.GenricMethod;
 using GallaVik.Helpers;
-using GallaVik.Interfaces;
 using GallaVik.Model;
 using GallaVik.ResponseModel;
 
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 
-using XamarinShortcutBadger;
 
 using static Microsoft.Maui.ApplicationModel.Permissions;
 
