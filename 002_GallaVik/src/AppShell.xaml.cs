@@ -396,7 +396,7 @@ public class GallaryListCell : ViewCell
                         })).ToList<MemorableMomentModel>();
                         string Uri = list.Where<MemorableMomentModel>((Func<MemorableMomentModel, bool>)(x => x.Id == item.Id)).FirstOrDefault<MemorableMomentModel>().Attachment;
                         int index = list.Select<MemorableMomentModel, string>((Func<MemorableMomentModel, string>)(x => x.Attachment)).ToList<string>().IndexOf(Uri);
-                        GalleryTemplate galleryTemplate = new GalleryTemplate((IList<MemorableMomentModel>)list, index, 1, false);
+                        GalleryTemplate galleryTemplate = new GalleryTemplate((List<MemorableMomentModel>)list, index, 1, false);
                         App.Navigation.PushAsync((Page)galleryTemplate);
                     })
                 });

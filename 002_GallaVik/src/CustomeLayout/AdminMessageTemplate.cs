@@ -176,7 +176,7 @@ public class AdminMessageTemplate : ViewCell
                     // Attachments are stored as relative names and are resolved against the
                     // reduced attachment domain.
                     string attachmentURL = DomainUrl.ReducedAttachment() + item.Attachments[k].Attachment;
-                    _extension = Path.GetExtension(attachmentURL);
+                    _extension = System.IO.Path.GetExtension(attachmentURL);
                     // Contains is used rather than equality, and the list carries upper-case
                     // spellings, so ".PNG" and ".JPG" also count as images.
                     foreach (var extension in _validExtensions)
@@ -247,7 +247,7 @@ public class AdminMessageTemplate : ViewCell
                             WidthRequest = 50,
                             HeightRequest = 50
                         };
-                        ext = Path.GetExtension(PathValue);
+                        ext = System.IO.Path.GetExtension(PathValue);
                         var AttachementFileTap = new TapGestureRecognizer();
                         AttachementFileTap.Tapped += (s, e) =>
                         {
@@ -496,7 +496,7 @@ public class AdminMessageTemplate : ViewCell
                     {
                         MainThread.BeginInvokeOnMainThread(async () =>
                         {
-                            string PathFile = Path.Combine(App.FilePath, Path.GetFileName(filePath));
+                            string PathFile = System.IO.Path.Combine(App.FilePath, System.IO.Path.GetFileName(filePath));
                             // The plugin asks for a target path through this callback, so every
                             // download goes to App.FilePath plus the file name.
                             CrossDownloadManager.Current.PathNameForDownloadedFile = file => PathFile.ToString();

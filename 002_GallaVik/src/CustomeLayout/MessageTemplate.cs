@@ -262,9 +262,7 @@ namespace GallaVik.CustomeLayout
                             var ImageTap = new TapGestureRecognizer();
                             ImageTap.Tapped += (s, e) =>
                             {
-                                // The video preview gets the bare attachment name, not the full
-                                // URL built above.
-                                App.Navigation.PushAsync(new PreviewVideo(fileName));
+                                App.Navigation.PushAsync(new PreviewVideo(fileName, null, string.Empty, null));
                             };
                             VideoImage.GestureRecognizers.Add(ImageTap);
                             var PdfImageTap = new TapGestureRecognizer();

@@ -153,7 +153,7 @@ namespace GallaVik.Helpers
         /// English output looks like "March 5, 2024 (Tuesday)". Any language other than "en" gets
         /// the fr-FR long form.
         /// </summary>
-        public static string FormattedDate(DateTime dt)
+        public static string FormattedDate(this DateTime dt)
         {
             if (GallaVikPreferences.GetDefaultLanguage() == "en")
             {

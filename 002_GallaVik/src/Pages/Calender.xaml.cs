@@ -154,13 +154,13 @@ namespace GallaVik.Pages
         private void TextTospeechEvent(object sender, EventArgs e)
         {
             imgPaush.IsVisible = true;
-            DependencyService.Get<ITextToSpeech>().Speak(speechEvent);
+            DependencyService.Get<DependancyService.ITextToSpeech>().Speak(speechEvent);
         }
 
         private void pauseIconEvent(object sender, EventArgs e)
         {
             imgPaush.IsVisible = false;
-            DependencyService.Get<ITextToSpeech>().Stop();
+            DependencyService.Get<DependancyService.ITextToSpeech>().Stop();
         }
         #endregion
 
@@ -217,7 +217,7 @@ namespace GallaVik.Pages
                         // before the text is rebuilt.
                         if (!string.IsNullOrEmpty(speechEvent))
                         {
-                            DependencyService.Get<ITextToSpeech>().Stop();
+                            DependencyService.Get<DependancyService.ITextToSpeech>().Stop();
                         }
                         speechEvent = "";
                         speechEvent = AppResource.ListOfEvents + " " + calendarList[0].ActivityDate.ToString().Split(' ')[0];

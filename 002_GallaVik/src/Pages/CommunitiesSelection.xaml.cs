@@ -92,7 +92,7 @@ public partial class CommunitiesSelection
 
             });
             var strResponse = await RestApi.Instance.GetAsyncData(new Get_API_Url().GetCommunities(
-                Domain.CommunitiesListUrl));
+                Domain.CommunitiesListUrl), false, null);
             MainThread.BeginInvokeOnMainThread(() => {
 
                 try

@@ -51,8 +51,8 @@ public partial class SmileEventsheduler : ContentPage
             _events.Id = 1;
             _events.Title = this.txt_title.Text;
             _events.Description = this.txt_descr.Text;
-            _events.ExpireDate = this.txt_EndDate.Date;
-            _events.ExpireTime = this.txt_EndTime.Time;
+            _events.ExpireDate = this.txt_EndDate.Date ?? default;
+            _events.ExpireTime = this.txt_EndTime.Time ?? default;
 
             DependencyService.Get<IEventScheduler>().AddAppointment(_events);
 

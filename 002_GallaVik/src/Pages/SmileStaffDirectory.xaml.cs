@@ -295,7 +295,7 @@ namespace GallaVik.Pages
                         SeparatorVisibility = SeparatorVisibility.None,
                         ItemTemplate = new DataTemplate(() =>
                         {
-                            return new StuffResidentMessageTemplate();
+                            return new Sunrise.CommunityCommunicationMessageTemplate();
                         })
                     };
                     listView.SetBinding(ListView.ItemsSourceProperty, "dategrouped", BindingMode.TwoWay);

@@ -107,7 +107,7 @@ public partial class UpcomingActivityDetail
                 objUpcomingActivity.Description,
                 objUpcomingActivity.Location);
 
-            if (result.success)
+            if (result.isAdded)
             {
                 DependencyService.Get<IToast>().ShowToast(result.message);
             }

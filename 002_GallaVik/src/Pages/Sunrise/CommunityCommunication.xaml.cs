@@ -191,7 +191,7 @@ namespace GallaVik.Pages.Sunrise
                 // and the request line throws into the catch below, which only hides the loading
                 // indicator.
                 module = GallaVikPreferences.GetMessageModules().Where(x => x.Abbreviation.ToLower().Equals("r2c")).FirstOrDefault();
-                _objMessagesModel = await RestApi.Instance.GetWithGenericWrapper<GenericWrapper<MessagesModel>>(new Get_API_Url().GetMessagesUpdated(_baseUrl, _loginDetails.ResidentId, module.Id, pagenumber, pagecount), appendQueryString: true, objHeaders: objHeaderModel, _objMessagesModel);
+                _objMessagesModel = await RestApi.Instance.GetWithGenericWrapper<GenericWrapper<MessagesModel>>(new Get_API_Url().GetMessagesUpdated(_baseUrl, _loginDetails.ResidentId, module.Id, pagenumber, pagecount), true, objHeaderModel, _objMessagesModel);
 
                 // On failure nothing is built, and mainLayout stays empty because it was cleared
                 // above.
@@ -389,7 +389,7 @@ namespace GallaVik.Pages.Sunrise
 
                     // Each poll fetches the same first page again rather than only messages after
                     // lastId.
-                    _objMessagesModel = await RestApi.Instance.GetWithGenericWrapper<GenericWrapper<MessagesModel>>(new Get_API_Url().GetMessagesUpdated(_baseUrl, _loginDetails.ResidentId, module.Id, pagenumber, pagecount), appendQueryString: true, objHeaders: objHeaderModel, _objMessagesModel);
+                    _objMessagesModel = await RestApi.Instance.GetWithGenericWrapper<GenericWrapper<MessagesModel>>(new Get_API_Url().GetMessagesUpdated(_baseUrl, _loginDetails.ResidentId, module.Id, pagenumber, pagecount), true, objHeaderModel, _objMessagesModel);
                     if (_objMessagesModel.StatusCode == GenericCodes.Success)
                     {
                         var objMessage = _objMessagesModel.Result.Result;
@@ -690,7 +690,7 @@ namespace GallaVik.Pages.Sunrise
                         // before the network call.
                         _messageEntry.Text = string.Empty;
                         await Task.Yield();
-                        _objMessageResponseModel = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<MessageResponseModel>>(_baseUrl, appendQueryString: true, objHeaders: GenricHeaderSetting.SetHeader(), bodyToString: JsonConvert.SerializeObject(_objMessagePostResquestModel), _objMessageResponseModel);
+                        _objMessageResponseModel = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<MessageResponseModel>>(_baseUrl, true, GenricHeaderSetting.SetHeader(), JsonConvert.SerializeObject(_objMessagePostResquestModel), _objMessageResponseModel);
 
 
                         // Success needs both the success status code and a null Errors value.
@@ -717,7 +717,7 @@ namespace GallaVik.Pages.Sunrise
                                         Tokens = iosToken
                                     };
                                     _baseUrl = Domain.SendNotificationToIOS;
-                                    ssid = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<string>>(_baseUrl, appendQueryString: true, objHeaders: objHeaderModel, bodyToString: JsonConvert.SerializeObject(objNotificationRequestModelIos), ssid);
+                                    ssid = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<string>>(_baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(objNotificationRequestModelIos), ssid);
                                 }
 
                                 if (androidTokens.Any())
@@ -727,7 +727,7 @@ namespace GallaVik.Pages.Sunrise
                                         Tokens = androidTokens
                                     };
                                     _baseUrl = Domain.SendPushNotificationToANDROID;
-                                    ssid = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<string>>(_baseUrl, appendQueryString: true, objHeaders: objHeaderModel, bodyToString: JsonConvert.SerializeObject(objNotificationRequestModelAndroid), ssid);
+                                    ssid = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<string>>(_baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(objNotificationRequestModelAndroid), ssid);
                                 }
                             }
 
@@ -826,7 +826,7 @@ namespace GallaVik.Pages.Sunrise
 
                     // Selected ids are sent comma-joined, e.g. ids 12 and 15 become "12,15".
                     var test = string.Join(",", listitemTapped.Select(x => x.ToString()));
-                    isDeleted = await RestApi.Instance.GetAsyncData_GetApi<bool>(new Get_API_Url().DeleteMessageForFamilyUser(_baseUrl, _loginDetails.UserId, test), appendQueryString: true, objHeaders: objHeaderModel, isDeleted);
+                    isDeleted = await RestApi.Instance.GetAsyncData_GetApi<bool>(new Get_API_Url().DeleteMessageForFamilyUser(_baseUrl, _loginDetails.UserId, test), true, objHeaderModel, isDeleted);
 
                     // The page reloads only when the server reports the delete succeeded.
                     if (isDeleted)

@@ -71,7 +71,7 @@ public partial class LifestoryMasterPage : FlyoutPage
 					// layout throws and the popup simply does not open.
 					var button =
 						((StackLayout)((Grid)((ContentView)((ContentPage)((NavigationPage)Detail).RootPage).Content)
-							.Content).Children[0]).Children[0];
+							.Content).Children[0]).Children[0] as View;
 					Popup?.ShowPopup(button);
 				}
 				catch (Exception exception)

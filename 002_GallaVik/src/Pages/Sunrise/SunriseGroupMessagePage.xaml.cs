@@ -175,7 +175,7 @@ public partial class SunriseGroupMessagePage : ContentPage, INotifyPropertyChang
             {
                 _baseUrl = GallaVikPreferences.GetBaseUrl() + Domain.MarkGroupAsRead;
                 var url = new Get_API_Url().MarkGroupAsRead(_baseUrl, GallaVikPreferences.GetLoginDetails().UserId, GroupModel.Id);
-                markAsReadResponse = await RestApi.Instance.GetWithGenericWrapper<Model.GenericWrapper<object>>(url: url, useAuthToken: true, headers: GenricHeaderSetting.SetHeader(), markAsReadResponse);
+                markAsReadResponse = await RestApi.Instance.GetWithGenericWrapper<Model.GenericWrapper<object>>(url, true, GenricHeaderSetting.SetHeader(), markAsReadResponse);
             }
             _baseUrl = GallaVikPreferences.GetBaseUrl() + Domain.GetGroupMessages;
 
@@ -185,7 +185,7 @@ public partial class SunriseGroupMessagePage : ContentPage, INotifyPropertyChang
             UserDialogs.Instance.ShowLoading(AppResource.Loading, MaskType.Black);
             // Only page pagenumber of pagecount (1 and 100) is fetched, so at most 100 messages
             // are ever shown.
-            _objGroupMessagesModel = await RestApi.Instance.GetWithGenericWrapper<Model.GenericWrapper<ResponseModel.GroupMessageResponse>>(url: new Get_API_Url().GetGroupMessages(_baseUrl, GroupModel.Id, pagenumber, pagecount), useAuthToken: true, headers: objHeaderModel, _objGroupMessagesModel);
+            _objGroupMessagesModel = await RestApi.Instance.GetWithGenericWrapper<Model.GenericWrapper<ResponseModel.GroupMessageResponse>>(new Get_API_Url().GetGroupMessages(_baseUrl, GroupModel.Id, pagenumber, pagecount), true, objHeaderModel, _objGroupMessagesModel);
             if (_objGroupMessagesModel.StatusCode == GenericCodes.Success)
             {
                 GallaVikPreferences.SetCDNUrl(_objGroupMessagesModel.Result.BaseUrl);
@@ -351,7 +351,7 @@ public partial class SunriseGroupMessagePage : ContentPage, INotifyPropertyChang
                     int lastId = dategrouped?.LastOrDefault()?.LastOrDefault()?.Id ?? 0;
                     _baseUrl = GallaVikPreferences.GetBaseUrl() + Domain.GetGroupMessages;
                     await Task.Yield();
-                    _objGroupMessagesModel = await RestApi.Instance.GetWithGenericWrapper<Model.GenericWrapper<ResponseModel.GroupMessageResponse>>(url: new Get_API_Url().GetGroupMessages(_baseUrl, GroupModel.Id, pagenumber, pagecount), useAuthToken: true, headers: objHeaderModel, _objGroupMessagesModel);
+                    _objGroupMessagesModel = await RestApi.Instance.GetWithGenericWrapper<Model.GenericWrapper<ResponseModel.GroupMessageResponse>>(new Get_API_Url().GetGroupMessages(_baseUrl, GroupModel.Id, pagenumber, pagecount), true, objHeaderModel, _objGroupMessagesModel);
                     if (_objGroupMessagesModel.StatusCode == GenericCodes.Success)
                     {
                         GallaVikPreferences.SetCDNUrl(_objGroupMessagesModel.Result.BaseUrl);
@@ -551,7 +551,7 @@ public partial class SunriseGroupMessagePage : ContentPage, INotifyPropertyChang
                             Tokens = iosTokens,
                         };
                         _baseUrl = Domain.SendNotificationToIOS;
-                        sendPushNotificationResponse = await RestApi.Instance.PostWithGenericWrapper<Model.GenericWrapper<string>>(url: _baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(notificationRequestModel), sendPushNotificationResponse);
+                        sendPushNotificationResponse = await RestApi.Instance.PostWithGenericWrapper<Model.GenericWrapper<string>>(_baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(notificationRequestModel), sendPushNotificationResponse);
                     }
 
                     if (androidTokens.Any())
@@ -562,7 +562,7 @@ public partial class SunriseGroupMessagePage : ContentPage, INotifyPropertyChang
                         };
 
                         _baseUrl = Domain.SendPushNotificationToANDROID;
-                        sendPushNotificationResponse = await RestApi.Instance.PostWithGenericWrapper<Model.GenericWrapper<string>>(url: _baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(notificationRequestModel), sendPushNotificationResponse);
+                        sendPushNotificationResponse = await RestApi.Instance.PostWithGenericWrapper<Model.GenericWrapper<string>>(_baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(notificationRequestModel), sendPushNotificationResponse);
                     }
                 }
                 else if (_objMessageResponseModel.StatusCode != GenericCodes.Success || _objMessageResponseModel.Errors != null)
@@ -603,7 +603,7 @@ public partial class SunriseGroupMessagePage : ContentPage, INotifyPropertyChang
                 _baseUrl = GallaVikPreferences.GetBaseUrl() + Domain.DeleteGroupMessage;
                 listView.BackgroundColor = Colors.White;
                 // The body is the JSON array of selected ids, for example [3,7].
-                deleteResponse = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<DeleteMessageResponse>>(url: _baseUrl, true, GenricHeaderSetting.SetHeader(), JsonConvert.SerializeObject(listitemTapped.ToArray()), deleteResponse);
+                deleteResponse = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<DeleteMessageResponse>>(_baseUrl, true, GenricHeaderSetting.SetHeader(), JsonConvert.SerializeObject(listitemTapped.ToArray()), deleteResponse);
 
                 if (deleteResponse.StatusCode == GenericCodes.Success)
                 {
