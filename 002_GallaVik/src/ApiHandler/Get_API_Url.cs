@@ -140,7 +140,7 @@ namespace GallaVik.ApiHandler
         {
             // A null oldToken formats as an empty string, yielding "oldToken=". The bool is
             // formatted as "True" or "False".
-            return string.Format("{0}?userId={1}&deviceType={2}&token={3}&isActive={4}&oldToken={5}", baseUrl, userId, deviceType, token, isActive, oldToken);
+            return string.Format("{0}?userId={1}&deviceType={2}&token={3}&isActive={4}&oldToken={5}", baseUrl, userId, WebUtility.UrlEncode(deviceType), WebUtility.UrlEncode(token), isActive, WebUtility.UrlEncode(oldToken));
         }
         #endregion
            
@@ -374,9 +374,7 @@ namespace GallaVik.ApiHandler
         #region Rename Residents User Group
         public string RenameResidentUserGroups(string BaseUsrl, int groupId, string name)
         {
-            // The name is inserted without encoding, so a name containing '&', '#' or spaces can
-            // break the query.
-            return string.Format("{0}?groupId={1}&name={2}", BaseUsrl, groupId, name);
+            return string.Format("{0}?groupId={1}&name={2}", BaseUsrl, groupId, WebUtility.UrlEncode(name));
         }
         #endregion
 
@@ -411,9 +409,8 @@ namespace GallaVik.ApiHandler
         #region Ssave Maintenance Request
         public string SaveMaintenanceRequest(string baseUrl, int Id, int ResidentId, int MaintenanceLocationId, int MaintenanceIssueId, bool IsActive, string Status)
         {
-            // Parameter names are capitalised, unlike the rest of this class. Status is not
-            // encoded.
-            return string.Format("{0}?Id={1}&ResidentId={2}&MaintenanceLocationId={3}&MaintenanceIssueId={4}&IsActive={5}&Status={6}", baseUrl, Id, ResidentId, MaintenanceLocationId, MaintenanceIssueId, IsActive, Status);
+            // Parameter names are capitalised, unlike the rest of this class.
+            return string.Format("{0}?Id={1}&ResidentId={2}&MaintenanceLocationId={3}&MaintenanceIssueId={4}&IsActive={5}&Status={6}", baseUrl, Id, ResidentId, MaintenanceLocationId, MaintenanceIssueId, IsActive, WebUtility.UrlEncode(Status));
         }
         #endregion
 
@@ -456,16 +453,15 @@ namespace GallaVik.ApiHandler
         #region Push Notification IOS
         public string SendNotificationToIOS(string baseUrl, string token, string message,int badgeCount=1)
         {
-            // The token and message are inserted without encoding, so spaces or '&' in the message
-            // cut it off or add parameters. badgeCount defaults to 1.
-            return string.Format("{0}?token={1}&message={2}&badgeCount={3}", baseUrl, token, message, badgeCount);
+            // badgeCount defaults to 1.
+            return string.Format("{0}?token={1}&message={2}&badgeCount={3}", baseUrl, WebUtility.UrlEncode(token), WebUtility.UrlEncode(message), badgeCount);
         }
         #endregion
 
         #region Push Notification Android
         public string SendPushNotificationToANDROID(string baseUrl, string token, string message, int badgeCount = 1)
         {
-            return string.Format("{0}?token={1}&message={2}&badgeCount={3}", baseUrl, token, message, badgeCount);
+            return string.Format("{0}?token={1}&message={2}&badgeCount={3}", baseUrl, WebUtility.UrlEncode(token), WebUtility.UrlEncode(message), badgeCount);
         }
         #endregion
 

@@ -993,7 +993,7 @@ namespace GallaVik.Helpers
         {
             get
             {
-                return string.Format("https://sites.example/api/getsites");
+                return string.Format("{0}api/getsites", GallaVikPreferences.GetSitesBaseUrl());
             }
         }
 
@@ -1004,7 +1004,7 @@ namespace GallaVik.Helpers
         {
             get
             {
-                return string.Format("https://sites.example/api/GetMobileAppVersions");
+                return string.Format("{0}api/GetMobileAppVersions", GallaVikPreferences.GetSitesBaseUrl());
             }
         }
 
@@ -1357,7 +1357,7 @@ namespace GallaVik.Helpers
         {
             get
             {
-                return "https://notify.example/api/smile/SendBulkNotificationToIOS";
+                return GallaVikPreferences.GetNotifyBaseUrl() + "api/smile/SendBulkNotificationToIOS";
             }
         }
 
@@ -1365,7 +1365,7 @@ namespace GallaVik.Helpers
         {
             get
             {
-                return "https://notify.example/api/smile/SendBulkNotificationToANDROID";
+                return GallaVikPreferences.GetNotifyBaseUrl() + "api/smile/SendBulkNotificationToANDROID";
             }
         }
 

@@ -315,6 +315,16 @@ namespace GallaVik.Helpers
             return CrossSettings.Current.GetValueOrDefault("Game_place_BaseUrl", "https://smilesites.example/");
         }
 
+        public static string GetSitesBaseUrl()
+        {
+            return CrossSettings.Current.GetValueOrDefault("SitesBaseUrl", "https://sites.example/");
+        }
+
+        public static string GetNotifyBaseUrl()
+        {
+            return CrossSettings.Current.GetValueOrDefault("NotifyBaseUrl", "https://notify.example/");
+        }
+
         public static string GetGameUrl()
         {
             return CrossSettings.Current.GetValueOrDefault("GameUrl", "https://smilesites.example");
