@@ -9,6 +9,15 @@ namespace GallaVik.Pages;
 
 public partial class AdminCheckinPage : ContentPage, INotifyPropertyChanged
 {
+    private Frame _frame1;
+    private Editor txtComments;
+    private StackLayout ActivityResidentWrapperButtons, ParticipantResidentWrapper, participantContainer, ActivityResidentWrapper;
+    private CheckBox chkAll, chkNone, chkCancel;
+    private Label participantResidentLabel, lblResidentTitle;
+    private Image participantHeaderArrow;
+    private ListView ParticipantResidentsList, ActivityResidentsList;
+    private Button btnCheckin;
+
     /// <summary>
     /// Builds the page in code; named fields get assigned before any handler wiring.
     /// </summary>
@@ -174,8 +183,8 @@ public partial class AdminCheckinPage : ContentPage, INotifyPropertyChanged
         ((Layout)stackLayout6).Children.Add((IView)label1);
 
         ((BindableObject)frame1).SetValue(View.HorizontalOptionsProperty, (object)LayoutOptions.FillAndExpand);
-        ((BindableObject)frame1).SetValue(Frame.HasShadowProperty, (object)false);
-        ((BindableObject)frame1).SetValue(Layout.PaddingProperty, (object)new Thickness(0.0));
+        ((BindableObject)frame1).SetValue(Microsoft.Maui.Controls.Frame.HasShadowProperty, (object)false);
+        ((BindableObject)frame1).SetValue(Microsoft.Maui.Controls.Layout.PaddingProperty, (object)new Thickness(0.0));
         ((BindableObject)frame1).SetValue(View.MarginProperty, (object)new Thickness(10.0));
         ((BindableObject)editor1).SetValue(VisualElement.BackgroundColorProperty, (object)Colors.White);
         ((BindableObject)editor1).SetValue(VisualElement.MaximumHeightRequestProperty, (object)100.0);
@@ -361,4 +370,22 @@ public partial class AdminCheckinPage : ContentPage, INotifyPropertyChanged
         ((BindableObject)contentView).SetValue(ContentView.ContentProperty, (object)grid);
         this.SetValue(ContentPage.ContentProperty, (object)contentView);
     }
+
+    private class ParticipantGroupHeaderTemplateLoader
+    {
+        internal object[] parentValues;
+        internal AdminCheckinPage root;
+        internal object LoadDataTemplate() => root.CreateGroupHeaderTemplate().CreateContent();
+    }
+
+    private class ActivityGroupHeaderTemplateLoader : ParticipantGroupHeaderTemplateLoader { }
+
+    private class ParticipantItemTemplateLoader
+    {
+        internal object[] parentValues;
+        internal AdminCheckinPage root;
+        internal object LoadDataTemplate() => new CustomeLayout.AdminCheckinViewcell();
+    }
+
+    private class ActivityItemTemplateLoader : ParticipantItemTemplateLoader { }
 }
