@@ -39,6 +39,10 @@ namespace SmileServer
 
             app.MapSites();
             app.MapAccount();
+            app.MapProfile();
+            app.MapActivities();
+            app.MapCheckIns();
+            app.MapCounts();
 
             app.StartAsync().Wait();
             return app;
