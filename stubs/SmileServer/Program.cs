@@ -39,6 +39,11 @@ namespace SmileServer
 
             app.MapSites();
             app.MapAccount();
+            app.MapAttachments();
+            app.MapLifeStory();
+            app.MapMaintenance();
+            app.MapGallery();
+            app.MapContent();
 
             app.StartAsync().Wait();
             return app;
