@@ -43,6 +43,11 @@ namespace SmileServer
             app.MapActivities();
             app.MapCheckIns();
             app.MapCounts();
+            app.MapAttachments();
+            app.MapLifeStory();
+            app.MapMaintenance();
+            app.MapGallery();
+            app.MapContent();
 
             app.StartAsync().Wait();
             return app;
