@@ -39,6 +39,10 @@ namespace SmileServer
 
             app.MapSites();
             app.MapAccount();
+            app.MapAttachments();
+            app.MapMessaging();
+            app.MapGroups();
+            app.MapDirectories();
 
             app.StartAsync().Wait();
             return app;
