@@ -48,6 +48,9 @@ namespace SmileServer
             app.MapMaintenance();
             app.MapGallery();
             app.MapContent();
+            app.MapMessaging();
+            app.MapGroups();
+            app.MapDirectories();
 
             app.StartAsync().Wait();
             return app;

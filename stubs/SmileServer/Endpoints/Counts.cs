@@ -16,11 +16,9 @@ namespace SmileServer.Endpoints
             public List<int> Residents { get; set; }
         }
 
-        /// <summary>The resident groups a user belongs to. Until the groups store is wired in here, a user counts as a
-        /// member of the groups they (or their resident) have written in.</summary>
-        public static Func<Store, User, IEnumerable<int>> GroupsOfUser = (store, user) => store.Messages
-            .Where(m => m.GroupId > 0 && (m.FromUserId == user.Id || user.ResidentIds.Contains(m.ResidentId)))
-            .Select(m => m.GroupId).Distinct();
+        /// <summary>The resident groups a user's residents belong to.</summary>
+        static IEnumerable<int> GroupsOfUser(Store store, User user) =>
+            store.ResidentGroups.Where(g => user.ResidentIds.Any(g.Residents.Contains)).Select(g => g.Id);
 
         public static void MapCounts(this WebApplication app)
         {

@@ -16,9 +16,6 @@ namespace SmileServer.Endpoints
             public string Extension { get; set; }
         }
 
-        /// <summary>Where uploaded files go; served as {base}Attachments/{name}.</summary>
-        public static string AttachmentsFolder => Path.Combine(AppContext.BaseDirectory, "Attachments");
-
         public static void MapProfile(this WebApplication app)
         {
             var authed = app.SmileApiAuthed();
@@ -58,14 +55,8 @@ namespace SmileServer.Endpoints
                 string photo = null;
                 if (!string.IsNullOrEmpty(body.ImageFile))
                 {
-                    byte[] bytes;
-                    try { bytes = Convert.FromBase64String(body.ImageFile); }
-                    catch (FormatException) { return Replies.Obj(new { Message = "The picture could not be read." }); }
-                    var ext = (body.Extension ?? ".jpg").Trim();
-                    if (!ext.StartsWith('.')) ext = "." + ext;
-                    photo = "profile_" + me.Id + "_" + Guid.NewGuid().ToString("N")[..8] + ext;
-                    Directory.CreateDirectory(AttachmentsFolder);
-                    File.WriteAllBytes(Path.Combine(AttachmentsFolder, photo), bytes);
+                    photo = store.SaveAttachment(body.ImageFile, body.Extension ?? ".jpg");
+                    if (photo == null) return Replies.Obj(new { Message = "The picture could not be read." });
                 }
                 lock (store.Lock)
                 {
