@@ -39,6 +39,18 @@ namespace SmileServer
 
             app.MapSites();
             app.MapAccount();
+            app.MapProfile();
+            app.MapActivities();
+            app.MapCheckIns();
+            app.MapCounts();
+            app.MapAttachments();
+            app.MapLifeStory();
+            app.MapMaintenance();
+            app.MapGallery();
+            app.MapContent();
+            app.MapMessaging();
+            app.MapGroups();
+            app.MapDirectories();
 
             app.StartAsync().Wait();
             return app;
