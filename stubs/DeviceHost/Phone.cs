@@ -68,8 +68,8 @@ public sealed class Phone : IDisposable
         phone.ServerUrl = serverUrl.TrimEnd('/');
 
         // The phone's language and its main thread (before the app: MAUI captures the dispatcher when it is built).
-        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new("en-US");
-        CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.CurrentUICulture = new("en-US");
+        // Only the defaults: the app switches language by setting them, and the main thread follows them.
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new("en-US");
         phone.Loop = new UiLoop();
         phone.Loop.Adopt();
         DispatcherProvider.SetCurrent(new LoopDispatcher(phone.Loop));
@@ -126,13 +126,22 @@ public sealed class Phone : IDisposable
     }
 
     /// <summary>The visible page as text (numbered refs for Do), then the loading hud, new toasts and an open dialog.</summary>
-    public string Render() => Screen.Render();
+    public string Render()
+    {
+        rendered = true;
+        return Screen.Render();
+    }
+
+    bool rendered;
 
     /// <summary>Runs one command (see Screen.Help) as the user would, then lets the app run until idle.
-    /// Returns "" or the device's reply ("?? ..." for a mistake). Refs are those of the last Render.</summary>
+    /// Returns "" or the device's reply ("?? ..." for a mistake). Numbers are those of the last Render; without a
+    /// Render since the last command, the screen is read afresh first.</summary>
     public string Do(string command)
     {
         Loop.Adopt();
+        if (!rendered) Screen.Render();
+        rendered = false;
         var words = command.Trim().Split(' ', 2);
         string reply;
         if (words[0] == "sleep")

@@ -48,7 +48,7 @@ public class Screen(Window window, UiLoop loop)
 
         var tools = Ancestors(page).SelectMany(p => p.ToolbarItems).ToList();
         if (tools.Count > 0) sb.AppendLine("toolbar: " + string.Join("  ", tools.Select(t => $"{R(t, t.Text ?? Src(t.IconImageSource))} {t.Text ?? Src(t.IconImageSource)}")));
-        if (page.Parent is TabbedPage tp)
+        if (Ancestors(page).OfType<TabbedPage>().FirstOrDefault() is TabbedPage tp)
             sb.AppendLine("tabs: " + string.Join("  ", tp.Children.Select(c => $"{R(new Tab(tp, c), c.Title)} {c.Title}{(c == tp.CurrentPage ? "*" : "")}")));
 
         if (page is ContentPage cp && cp.Content != null) Walk(cp.Content, sb, "  ");
@@ -174,6 +174,7 @@ public class Screen(Window window, UiLoop loop)
         var inner = new StringBuilder();
         foreach (var c in children) Walk(c, inner, pad + "    ");
         var body = inner.ToString().Trim();
+        if (body.Length == 0 && e is View ev) body = Images(ev);
         if (refs.Count == before && !body.Contains('\n')) Line(sb, pad, $"{n} {(body.Length > 0 ? body : "(tap)")}{Name(e)}", e);
         else sb.Append(pad).AppendLine($"{n} (tap area){Name(e)}").Append(inner);
     }
@@ -187,13 +188,27 @@ public class Screen(Window window, UiLoop loop)
             for (int g = 0; g < cells.Count; g++)
             {
                 var group = cells.GetGroup(g);
-                Line(sb, pad, $"-- {(group.HeaderContent as TextCell)?.Text ?? group.Name ?? group.BindingContext?.ToString()}");
+                Line(sb, pad, $"-- {GroupHeader(group)}");
                 for (int i = 0; i < group.Count; i++) WalkRow(new Row(lv, g, i, group[i]), sb, pad);
             }
         }
         else
             for (int i = 0; i < cells.Count; i++) WalkRow(new Row(lv, -1, i, cells[i]), sb, pad);
         if (lv.Footer is View f) Walk(f, sb, pad);
+    }
+
+    // A group's header as one line: its header cell's texts (GroupHeaderTemplate), else the group's name.
+    string GroupHeader(ITemplatedItemsList<Cell> group)
+    {
+        switch (group.HeaderContent)
+        {
+            case TextCell tc: return tc.Text;
+            case ViewCell { View: not null } vc:
+                var inner = new StringBuilder();
+                Walk(vc.View, inner, "");
+                return string.Join(" | ", inner.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
+        }
+        return group.Name ?? group.BindingContext?.ToString();
     }
 
     void WalkRow(Row row, StringBuilder sb, string pad)
@@ -220,6 +235,7 @@ public class Screen(Window window, UiLoop loop)
                 break;
         }
         var body = inner.ToString().Trim();
+        if (body.Length == 0 && row.Cell is ViewCell { View: not null } pictures) body = Images(pictures.View);
         if (refs.Count == before && !body.Contains('\n')) Line(sb, pad, $"{n} {body}");
         else sb.Append(pad).AppendLine(n).Append(inner);
         foreach (var a in row.Cell.ContextActions)
@@ -247,11 +263,16 @@ public class Screen(Window window, UiLoop loop)
             var inner = new StringBuilder();
             Walk(view, inner, pad + "    ");
             var body = inner.ToString().Trim();
+            if (body.Length == 0) body = Images(view);
             if (refs.Count == before && !body.Contains('\n')) Line(sb, pad, $"{n}{(selected ? "*" : "")} {body}");
             else sb.Append(pad).AppendLine(n + (selected ? "*" : "")).Append(inner);
             shown.Add((new Item(iv, item), body));
         }
     }
+
+    // A row that shows only pictures: their sources.
+    static string Images(View v) => string.Join(" ", ((IVisualTreeElement)v).GetVisualTreeDescendants().OfType<Image>()
+        .Where(i => i.IsVisible && i.Source != null).Select(i => $"(image {Src(i.Source)})"));
 
     // The tap area that covers a whole row: the row's view, or down a chain of single children.
     static View Cover(View v)
@@ -313,9 +334,8 @@ public class Screen(Window window, UiLoop loop)
                 return top.SendBackButtonPressed() ? "" : "(back: nothing to go back to; the app stays)";
         }
         if (words.Length < 2) return $"?? '{cmd}' needs a target; type help";
-        var target = Find(words[1], out var why);
-        if (target == null && words.Length == 3 && cmd is "tap" or "select")
-            target = Find(words[1] + " " + words[2], out why);   // text with a space
+        var withArg = cmd is "type" or "pick";   // the others take the rest of the line as the target
+        var target = Find(withArg ? words[1] : line[(line.IndexOf(' ') + 1)..].Trim(), out var why);
         if (target == null) return why;
         var arg = words.Length > 2 ? words[2] : "";
         return cmd switch
