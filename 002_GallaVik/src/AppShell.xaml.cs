@@ -149,6 +149,7 @@ public class DashboardItemListCell : ViewCell
                                     PageNavigator((Page)new Calender());
                                     break;
                                 case "Signaler":
+                                case "MBS Report":
                                 case "Report":
                                     Utility.TrackPageEvent("Report");
                                     PageNavigator((Page)new MBSReport());
@@ -156,6 +157,8 @@ public class DashboardItemListCell : ViewCell
                                 case "Family Chat":
                                 case "Messages":
                                 case "Chat familial":
+                                case "Message Panel":
+                                case "Community Chat":
                                     if (GallaVikPreferences.GetIsAdmin())
                                     {
                                         Utility.TrackPageEvent("Admin - Messages");
@@ -177,6 +180,7 @@ public class DashboardItemListCell : ViewCell
                                     break;
                                 case "Chat résident":
                                 case "Resident Chat":
+                                case "Resident Messages":
                                     if (!GallaVikPreferences.GetIsAdmin())
                                         break;
                                     Utility.TrackPageEvent("Admin - Resident Messages");
@@ -199,6 +203,7 @@ public class DashboardItemListCell : ViewCell
                                     break;
                                 case "Nos moments":
                                 case "Our Moments":
+                                case "Our Moments Album":
                                 case "Moments mémorables":
                                 case "Memorable Moments":
                                     Utility.TrackPageEvent("Memorable Moments");
@@ -228,6 +233,7 @@ public class DashboardItemListCell : ViewCell
                                     break;
                                 case "Bulletin Board":
                                 case "Tableau d'affichage":
+                                case "Community Sticky":
                                     Utility.TrackPageEvent("Announcement and Menu");
                                     PageNavigator((Page)new MenuAnnouncementTabbedPage());
                                     break;
@@ -242,6 +248,7 @@ public class DashboardItemListCell : ViewCell
                                     break;
                                 case "Staff Directory":
                                 case "Répertoire personnel":
+                                case " Service Directory":
                                     Utility.TrackPageEvent("Staff Directory");
                                     Application.Current.MainPage = (Page)new StaffDirectoryMasterPage(true);
                                     break;
@@ -252,6 +259,7 @@ public class DashboardItemListCell : ViewCell
                                     break;
                                 case "Calender Event":
                                 case "Événement de calendrier":
+                                case "Community Events":
                                     Utility.TrackPageEvent("Calender Event");
                                     PageNavigator((Page)new SmileEventsheduler());
                                     break;

@@ -158,6 +158,8 @@ namespace SmileServer
         public string Phone { get; set; }
         public string Description { get; set; }
         public string Photo { get; set; }
+        /// <summary>The day the resident's membership expires (the app warns at log-in on that day).</summary>
+        public DateTime? MembershipExpires { get; set; }
     }
 
     public class User

@@ -289,6 +289,7 @@ public partial class LeftMenu : FlyoutPage
                 break;
             case "Mot de passe":
             case "Password":
+            case "Change Password":
                 PageNavigator(new UpdatePassword());
                 break;
             case "Se déconnecter":
@@ -423,6 +424,7 @@ public partial class LeftMenu : FlyoutPage
                         PageNavigator(new Calender());
                         break;
                     case "Signaler":
+                    case "MBS Report":
                     case "Report":
                         Utility.TrackPageEvent("Report");
                         PageNavigator(new MBSReport());
@@ -430,6 +432,8 @@ public partial class LeftMenu : FlyoutPage
                     case "Family Chat":
                     case "Messages":
                     case "Chat familial":
+                    case "Message Panel":
+                    case "Community Chat":
                         // Admin message pages replace the whole application page instead of
                         // Detail, so the flyout is left behind. Sunrise admins get the family
                         // message page and other admins the resident directory.
@@ -459,6 +463,7 @@ public partial class LeftMenu : FlyoutPage
                         break;
                     case "Chat résident":
                     case "Resident Chat":
+                    case "Resident Messages":
                         {
                             if (GallaVikPreferences.GetIsAdmin())
                             {
@@ -493,6 +498,7 @@ public partial class LeftMenu : FlyoutPage
                         break;
                     case "Nos moments":
                     case "Our Moments":
+                    case "Our Moments Album":
                     case "Moments mémorables":
                     case "Memorable Moments":
                         Utility.TrackPageEvent("Memorable Moments");
@@ -530,6 +536,7 @@ public partial class LeftMenu : FlyoutPage
                         break;
                     case "Bulletin Board":
                     case "Tableau d'affichage":
+                    case "Community Sticky":
                         Utility.TrackPageEvent("Announcement and Menu");
                         PageNavigator(new MenuAnnouncementTabbedPage());
                         break;
@@ -544,6 +551,7 @@ public partial class LeftMenu : FlyoutPage
                         break;
                     case "Staff Directory":
                     case "Répertoire personnel":
+                    case " Service Directory":
                         Utility.TrackPageEvent("Staff Directory");
                         // The staff directory always replaces the whole application page.
                         Application.Current.MainPage = new StaffDirectoryMasterPage(true);
@@ -555,6 +563,7 @@ public partial class LeftMenu : FlyoutPage
                         break;
                     case "Calender Event":
                     case "Événement de calendrier":
+                    case "Community Events":
                         Utility.TrackPageEvent("Calender Event");
                         PageNavigator(new SmileEventsheduler());
                         break;

@@ -334,10 +334,7 @@ namespace GallaVik.Pages
                                 baseUrl = GallaVikPreferences.GetBaseUrl() + Domain.GetUserConsent;
                                 userConsentResponse = await apiHandlerUserConsent.GetWithGenericWrapper<GenericWrapper<UserConsent>>(new Get_API_Url().GetUserConsent(baseUrl, _objLoginModel.UserId), true, GenricHeaderSetting.SetHeader(), userConsentResponse);
                             }
-                            if (userConsentResponse != null && userConsentResponse.Result != null)
-                            {
-                                App.IsUserConsentDone = true;
-                            }
+                            App.IsUserConsentDone = userConsentResponse != null && userConsentResponse.Result != null;
                             App.IsForcePasswordUpdate = _objLoginModel.IsForcePasswordUpdate;
 
                             if (_objLoginModel.IsForcePasswordUpdate)

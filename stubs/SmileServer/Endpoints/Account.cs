@@ -161,7 +161,7 @@ namespace SmileServer.Endpoints
                     ResidentName = r.Name,
                     community.ShowFamilyChat,
                     community.ShowResidentChat,
-                    ShowExpirationWarning = false,
+                    ShowExpirationWarning = r.MembershipExpires?.Date == DateTime.Today,
                 }).ToList();
             return new
             {
