@@ -48,6 +48,8 @@ namespace GallaVik.Tests
             Assert.IsType<Calender>(phone.Current);
             phone.Run("back");
             Assert.IsType<Home>(phone.Current);
+            phone.Tap("Message Panel");
+            Assert.IsType<GallaVik.Pages.Message>(phone.Current);
         }
 
         [Fact]
