@@ -287,7 +287,7 @@ namespace GallaVik.Pages
         {
             var grouped = from item in participantList
                           group item by item.DivisionName into itemgroup
-                          select new Grouping<string, Participants>(itemgroup.Key, itemgroup);
+                          select new Grouping<string, Participants>(itemgroup.Key, itemgroup, GetDefaultItem(itemgroup, GetSelectedFlag(itemgroup, divId, isSelected)));
 
             foreach (var item in grouped)
             {
@@ -297,7 +297,7 @@ namespace GallaVik.Pages
                 {
                     foreach (var member in item.Where(d => d.DivisionId == divId))
                     {
-                        member.IsSelected = true;
+                        member.IsSelected = isSelected;
                         if (member.IsEngagementLevelEnabled)
                         {
                             var levelName = member.EngagementLevels?.FirstOrDefault();

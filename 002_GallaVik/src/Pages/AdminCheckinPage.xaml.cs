@@ -272,9 +272,10 @@ namespace GallaVik.Pages
                             }
                         }
                     }
-                    // Subscribed on each successful load. Messages are forwarded only while
-                    // App.CallMessagingCenter is set, so other code can silence this page without
-                    // unsubscribing.
+                    // Subscribed on each successful load, replacing an earlier page's subscription.
+                    // Messages are forwarded only while App.CallMessagingCenter is set, so other code
+                    // can silence this page without unsubscribing.
+                    MessagingCenter.Unsubscribe<string, CheckInInfo>("AdminCheckinPage", "RebindParticipantResidents");
                     MessagingCenter.Subscribe<string, CheckInInfo>("AdminCheckinPage", "RebindParticipantResidents", delegate (string sender, CheckInInfo arg)
                     {
                         if (App.CallMessagingCenter)
