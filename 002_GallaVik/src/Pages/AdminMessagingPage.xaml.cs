@@ -634,13 +634,14 @@ namespace GallaVik.Pages
                         _objMessagePostResquestModel.ModuleKey = Module.Abbreviation;
                     }
                     // On the new-message page the recipients are the residents selected on
-                    // whichever master page opened it. A single conversation sends only to its own
+                    // whichever master page opened it (for Sunrise, the resident chat's r2c page or
+                    // the family chat's f2c page). A single conversation sends only to its own
                     // resident.
                     if (ShowNewPage)
                     {
                         if (FromSunriseAdmin)
                         {
-                            _objMessagePostResquestModel.SelectedResidents = SunriseAdminFamilyMessageMasterPage.SelectedResidents.ToArray();
+                            _objMessagePostResquestModel.SelectedResidents = (HasResidentUsers ? SunriseAdminResidentMessageMasterPage.SelectedResidents : SunriseAdminFamilyMessageMasterPage.SelectedResidents).ToArray();
                         }
                         else
                         {

@@ -295,7 +295,7 @@ namespace GallaVik.Pages
                         SeparatorVisibility = SeparatorVisibility.None,
                         ItemTemplate = new DataTemplate(() =>
                         {
-                            return new Sunrise.CommunityCommunicationMessageTemplate();
+                            return new StuffResidentMessageTemplate();
                         })
                     };
                     listView.SetBinding(ListView.ItemsSourceProperty, "dategrouped", BindingMode.TwoWay);
@@ -777,6 +777,7 @@ namespace GallaVik.Pages
             }
             finally
             {
+                DeleteOrSendInProgress = false;
                 ToolbarItems.Clear();
                 listitemTapped.Clear();
                 ResetBackgroundColor();

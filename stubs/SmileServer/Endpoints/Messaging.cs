@@ -93,12 +93,14 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #36 SaveMessageUpdated (non-Sunrise family), #37/#38 SendMessageUpdated (also reached as SmileApi//Smile/...),
-            // #40 SaveMessageForOthers (non-Sunrise admin); #39 SendMessageFromStaff waits for an admin's approval.
-            foreach (var route in new[] { "SaveMessageUpdated", "SendMessageUpdated", "SaveMessageForOthers" })
+            // #36 SaveMessageUpdated (non-Sunrise family), #37/#38 SendMessageUpdated (also reached as SmileApi//Smile/...);
+            // #40 SaveMessageForOthers (non-Sunrise admin and staff) and #39 SendMessageFromStaff (Sunrise staff):
+            // a staff member's message waits for an admin's approval (#42) before the family/resident sees it.
+            foreach (var route in new[] { "SaveMessageUpdated", "SendMessageUpdated" })
                 authed.MapPost(route, (MessagePost body, HttpContext ctx, Store store) => Send(ctx, store, body, approved: true));
-            authed.MapPost("SendMessageFromStaff", (MessagePost body, HttpContext ctx, Store store) =>
-                Send(ctx, store, body, approved: !ctx.Caller().IsStaff));
+            foreach (var route in new[] { "SaveMessageForOthers", "SendMessageFromStaff" })
+                authed.MapPost(route, (MessagePost body, HttpContext ctx, Store store) =>
+                    Send(ctx, store, body, approved: !ctx.Caller().IsStaff));
 
             // #41 edit: admins, or the sender.
             authed.MapPost("UpdateMessage", (EditRequest body, HttpContext ctx, Store store) =>

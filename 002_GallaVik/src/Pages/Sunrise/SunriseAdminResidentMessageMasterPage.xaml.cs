@@ -294,6 +294,7 @@ public partial class SunriseAdminResidentMessageMasterPage : FlyoutPage
 			{
 				Id = AllResidents.FirstOrDefault(),
 				Name = FirstResidentName,
+				IsResidentUserExists = users.IsResidentUserExists
 			}, false, true, users.MobileTokens, users.Region))
 			{ BarBackgroundColor = Color.FromArgb(Constant.BaseColor) };
 			App.Navigation = navPage.Navigation;
@@ -320,7 +321,7 @@ public partial class SunriseAdminResidentMessageMasterPage : FlyoutPage
 			}
 			region = users.Region;
 		}
-		var navPage = new NavigationPage(new AdminMessagingPage(null, true, true, mobileTokens, region))
+		var navPage = new NavigationPage(new AdminMessagingPage(new Users { IsResidentUserExists = true }, true, true, mobileTokens, region))
 		{ BarBackgroundColor = Color.FromArgb(Constant.BaseColor) };
 		App.Navigation = navPage.Navigation;
 		Detail = navPage;
