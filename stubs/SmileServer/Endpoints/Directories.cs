@@ -42,7 +42,8 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #61 StaffUserResponse {AdminUsers, StaffUsers}, both lists always present.
+            // #61 StaffUserResponse {AdminUsers, StaffUsers}, both lists always present; the caller is left out
+            // (the app opens a chat with the first entry, and nobody can message themselves).
             authed.MapGet("GetUsersDirectory", (HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();
@@ -51,7 +52,7 @@ namespace SmileServer.Endpoints
                 lock (store.Lock)
                 {
                     object List(Func<User, bool> role) => store.Users
-                        .Where(u => u.FacilityId == facilityId && role(u))
+                        .Where(u => u.FacilityId == facilityId && role(u) && u.Id != me.Id)
                         .OrderBy(u => u.Name)
                         .Select(u => new { u.Id, u.Name, u.Email, IsResidentUserExists = false })
                         .ToList();
