@@ -866,10 +866,9 @@ namespace GallaVik.Pages
             LoginModel obj = GallaVikPreferences.GetOriginalLoginDetails();
             if (GallaVikPreferences.GetIsSunrise())
             {
-                // The Sunrise mark-read call always uses the r2c module, whatever ModuleKey this
-                // page uses. If no r2c module exists, module is null and the exception reaches the
-                // catch in LoadItems.
-                var module = GallaVikPreferences.GetMessageModules().Where(x => x.Abbreviation.ToLower().Equals("r2c")).FirstOrDefault();
+                // The Sunrise mark-read call uses this page's module (r2c or f2c). If no such
+                // module exists, module is null and the exception reaches the catch in LoadItems.
+                var module = GallaVikPreferences.GetMessageModules().Where(x => x.Abbreviation.ToLower().Equals(ModuleKey)).FirstOrDefault();
                 string baseurl = GallaVikPreferences.GetBaseUrl() + Domain.MarkReadByR2C;
                 string postUrl = new Get_API_Url().MarkReadByR2C(baseurl, module.Id, residentId, obj.UserId, GenericCodes.RoleIdForSunriseAdmin);
 
