@@ -198,7 +198,7 @@ namespace SmileServer.Endpoints
             // #64 Sunrise "Resident Chat": residents with a resident user, R2C counts (moduleKey=2).
             authed.MapGet("GetResidentsByCommunicationUpdated", (HttpContext ctx, Store store) =>
                 ResidentList(ctx, store, ctx.Request.QInt("moduleKey", R2C), requireResidentUser: true));
-            // SunriseAdminResidentsForMessaging (no caller in this snapshot): the same by moduleId.
+            // SunriseAdminResidentsForMessaging (Sunrise "Family Chat", moduleId=1): the same by moduleId.
             authed.MapGet("GetResidentUsersForAdmin", (HttpContext ctx, Store store) =>
             {
                 var moduleId = ctx.Request.QInt("moduleId", R2C);
