@@ -19,6 +19,7 @@ public partial class SmileGameLinkPage : ContentPage
 
         Title = AppResource.BrainGames;
         InitializeComponent();
+        lblPopBubbles.Text = AppResource.PopBubbles;
         // This is not awaited, so the page appears before the list loads. A tap made before the
         // load finishes sees an empty list.
         SetGameUrl();
