@@ -11,11 +11,11 @@ namespace GallaVik.Pages
         public PreviewGallery(bool showExpiry)
         {
             var image = new Image { Aspect = Aspect.AspectFit, VerticalOptions = LayoutOptions.FillAndExpand };
-            image.SetBinding(Image.SourceProperty, "AttachmentPath");
+            image.SetBinding(Image.SourceProperty, "Attachment");
             var title = new Label { TextColor = Colors.White, HorizontalTextAlignment = TextAlignment.Center };
             title.SetBinding(Label.TextProperty, "Title");
             var expiry = new Label { TextColor = Colors.White, HorizontalTextAlignment = TextAlignment.Center, IsVisible = showExpiry };
-            expiry.SetBinding(Label.TextProperty, new Binding("ExpiryDate", stringFormat: AppResource.ExpiryDate + ": {0:d}"));
+            expiry.SetBinding(Label.TextProperty, new Binding("ExpiryDate", stringFormat: AppResource.ExpiryDate + " {0:MM/dd/yyyy}"));
             Content = new StackLayout
             {
                 BackgroundColor = Colors.Black,

@@ -229,7 +229,7 @@ namespace SmileServer.Endpoints
                 DivisionId = divisionId,
                 ResidentId = residentId,
                 ItemType = TypeOf(f.Extension),
-                Name = store.SaveAttachment(f.File, f.Extension),
+                Name = store.SaveAttachment(f.File, f.Extension) ?? throw new FormatException(),
                 Title = title.Trim(),
                 CreatedBy = me.Id,
                 CreatedDate = now,

@@ -16,14 +16,6 @@ using Controls.UserDialogs.Maui;
 using Constant = GallaVik.Helpers.Constant;
 using Settings = GallaVik.Helpers.Settings;
 using System;
-#if ANDROID
-using Android.Content;
-using Android.Provider;
-using AndroidX.Core.Content;
-using GallaVik.Platforms.Android;
-using Android;
-using Android.Content.PM;
-#endif
 namespace GallaVik.Pages.Admin;
 public partial class SmileGalleryAddPage : ContentPage
 {
