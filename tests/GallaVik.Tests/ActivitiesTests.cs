@@ -9,8 +9,9 @@ namespace GallaVik.Tests
     // J17-J21, J24, J25: upcoming and attended activities, activity detail, RSVP, calendars, MBS report.
     public class ActivitiesTests
     {
+        // Sunrise users answer the consent popup first.
         static Phone Open(string community, string user, string password, string menuItem) =>
-            Steps.LogIn(community, user, password).Run("menu", "tap " + menuItem);
+            Steps.LogIn(community, user, password).Run(community == Steps.Sunrise ? ["tap Accept"] : []).Run("menu", "tap " + menuItem);
 
         // The [n] of the first line at or after the one showing `text` that shows `what` (e.g. that row's RSVP button).
         static string Ref(Phone phone, string text, string what)
