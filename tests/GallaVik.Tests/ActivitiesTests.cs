@@ -26,7 +26,7 @@ namespace GallaVik.Tests
         static string Day(int days, string time) => DateTime.Today.AddDays(days).ToString("yyyy-MM-dd ") + time;
 
         [Fact]
-        public void Upcoming_shows_the_first_week_then_the_next_weeks_when_the_end_of_the_list_appears()
+        public void Upcoming_shows_the_first_week_then_the_next_weeks_when_the_end_of_the_list_appears_and_pull_starts_again()
         {
             using var phone = Open(Steps.Maple, "resident@maplegrove.example", "Resident#2024", "Activities");
             var firstWeek = phone.Render();
@@ -37,6 +37,12 @@ namespace GallaVik.Tests
             phone.Pump();
             Assert.Contains("Garden Walk", phone.Render());
             Assert.DoesNotContain("Book Club", phone.Render());        // another division's
+            phone.Pump();
+            phone.Current.FindByName<ListView>("ListViewUpcoming").BeginRefresh();   // pull down: the first week again
+            phone.Pump();
+            Assert.DoesNotContain("Garden Walk", phone.Render());
+            phone.Pump();
+            Assert.Contains("Garden Walk", phone.Render());
         }
 
         [Fact]
