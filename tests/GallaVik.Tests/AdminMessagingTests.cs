@@ -14,12 +14,8 @@ namespace GallaVik.Tests
     // Several people take part, so the server outlives their phones (one phone at a time).
     public class AdminMessagingTests
     {
-        static Phone On(WebApplication server, string community, string user, string password)
-        {
-            Phone.Output = null;
-            return Phone.Start(Path.Combine(Path.GetTempPath(), "gallavik-tests", Guid.NewGuid().ToString("N")), server.BaseAddress(), reset: true)
-                .Run("tap Select Provider", "tap " + community, "type UserName " + user, "type Password " + password, "tap Login");
-        }
+        static Phone On(WebApplication server, string community, string user, string password) =>
+            Steps.LogIn(community, user, password, server.BaseAddress());
 
         static Phone Open(Phone phone, string menu) => phone.Run("menu", "tap " + menu);
 

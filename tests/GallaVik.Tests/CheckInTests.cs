@@ -11,13 +11,8 @@ namespace GallaVik.Tests
     // against the same server.
     public class CheckInTests
     {
-        static Phone LogIn(string server, string community, string user, string password)
-        {
-            Phone.Output = null;
-            var folder = Path.Combine(Path.GetTempPath(), "gallavik-tests", Guid.NewGuid().ToString("N"));
-            return Phone.Start(folder, server, reset: true)
-                .Run("tap Select Provider", "tap " + community, "type UserName " + user, "type Password " + password, "tap Login");
-        }
+        static Phone LogIn(string server, string community, string user, string password) =>
+            Steps.LogIn(community, user, password, server);
 
         static Phone MapleAdminCalendar(string server) =>
             LogIn(server, Steps.Maple, "admin@maplegrove.example", "Admin#2024").Run("menu", "tap Calendar");

@@ -28,7 +28,7 @@ namespace GallaVik.Tests
         public static Phone Menu(this Phone phone, string entry) => phone.Run("menu").Tap(entry);
 
         // Sunrise users answer the consent popup first.
-        public static Phone Sunrise(string user, string password) => Steps.LogIn(Steps.Sunrise, user, password).Run("tap Accept");
+        public static Phone Sunrise(string user, string password) => Steps.LogIn(Steps.Sunrise, user, password);
     }
 
     // J5, J8-J15, U1-U3: the dashboard, the menu and the account after log-in.
@@ -236,7 +236,7 @@ namespace GallaVik.Tests
         [Fact]
         public void U1_Sunrise_consent_is_asked_until_given_and_stored()
         {
-            using var phone = Steps.LogIn(Steps.Sunrise, SunriseFamily, "Family#2024");
+            using var phone = Steps.Community(Steps.Sunrise).Run("type UserName " + SunriseFamily, "type Password Family#2024", "tap Login");
             Assert.IsType<UserConsentPopup>(phone.Current);
             phone.Run("toggle smileTermsCheckbox", "tap Accept");
             Assert.Contains(AppResource.AcceptTermsToProceed, phone.Dialog);
