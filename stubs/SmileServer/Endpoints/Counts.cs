@@ -108,7 +108,7 @@ namespace SmileServer.Endpoints
                         {
                             var users = UsersOf(store, r.Id).Where(u => moduleId == 1 ? u.IsFamily : u.IsResident).Select(u => u.Id).ToList();
                             var thread = store.Messages.Where(m => !m.IsDeleted && m.GroupId == 0 && m.ModuleId == moduleId && (moduleId == 3
-                                ? (users.Contains(m.FromUserId) && m.ToUserId == me.Id) || (m.FromUserId == me.Id && users.Contains(m.ToUserId))
+                                ? (users.Contains(m.FromUserId) && store.PartyIds(me.Id).Contains(m.ToUserId)) || (m.FromUserId == me.Id && store.PartyIds(r.Id).Contains(m.ToUserId))
                                 : m.ResidentId == r.Id)).ToList();
                             var last = thread.OrderByDescending(m => m.CreatedOn).FirstOrDefault();
                             return new

@@ -20,6 +20,7 @@ public partial class AvaliableResidentDirectory : ContentPage
 {
     LoginDetailsModel LoginDetails;
     GenericWrapper<List<Residents>> response;
+    GenericWrapper<List<ResidentsWithUnreadMessage>> unreadResponse;
     List<Residents> Residents = new List<Residents>();
     List<int> SelectedResidents = new List<int>();
     INavigation previousNavigation;
@@ -58,10 +59,17 @@ public partial class AvaliableResidentDirectory : ContentPage
                 // Only residents with an app user can read a message, and the signed-in resident
                 // does not message themselves.
                 Residents = response.Result.Where(x => x.IsResidentUserExists && x.Id != LoginDetails.ResidentId).OrderBy(x => x.Name).ToList();
+                // Residents who sent unread messages are shown in bold.
+                var module = GallaVikPreferences.GetMessageModules().Where(x => x.Abbreviation.ToLower().Equals("r2r")).FirstOrDefault();
+                var unreadUrl = GallaVikPreferences.GetBaseUrl() + Domain.GetResidentsUnreadMessageCount;
+                unreadResponse = await RestApi.Instance.GetWithGenericWrapper<GenericWrapper<List<ResidentsWithUnreadMessage>>>(new Get_API_Url().GetResidentsUnreadMessageCount(unreadUrl, LoginDetails.ResidentId, module.Id, LoginDetails.DivisionId), true, header, unreadResponse);
+                var unread = unreadResponse.StatusCode == GenericCodes.Success ? unreadResponse.Result.Where(x => x.UnReadMessages > 0).Select(x => x.ResidentId).ToList() : new List<int>();
                 foreach (var resident in Residents)
                 {
                     resident.URL = "orange_unchecked.png";
                     resident.Location = string.IsNullOrEmpty(resident.Location) ? " - " : resident.Location;
+                    resident.HasUnreadMessage = unread.Contains(resident.Id);
+                    resident.FontAttribute = resident.HasUnreadMessage ? FontAttributes.Bold : FontAttributes.None;
                 }
                 ShowResidents();
                 UserDialogs.Instance.HideHud();
@@ -87,7 +95,7 @@ public partial class AvaliableResidentDirectory : ContentPage
         var search = searchEntry.Text?.ToLower() ?? string.Empty;
         residentDirectoryListView.ClearValue(ListView.ItemsSourceProperty);
         residentDirectoryListView.ItemsSource = search.Length > 0
-            ? Residents.Where(x => (x.Name ?? string.Empty).ToLower().Contains(search) || x.Location.ToLower().Contains(search)).ToList()
+            ? Residents.Where(x => x.Name.ToLower().Contains(search) || x.Location.ToLower().Contains(search)).ToList()
             : Residents;
     }
 
@@ -105,6 +113,10 @@ public partial class AvaliableResidentDirectory : ContentPage
     private async void OpenChat_Tapped(object sender, EventArgs e)
     {
         var resident = (e as TappedEventArgs).Parameter as Residents;
+        // The chat marks the messages read, so the bold mark goes now.
+        resident.HasUnreadMessage = false;
+        resident.FontAttribute = FontAttributes.None;
+        ShowResidents();
         // The chat sits on this tab's stack, so back returns here rather than to Home.
         await Navigation.PushAsync(new SmileStaffDirectory(null, resident, false, true));
     }

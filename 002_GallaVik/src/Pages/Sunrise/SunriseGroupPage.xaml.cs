@@ -91,7 +91,7 @@ public partial class SunriseGroupPage : ContentPage
         var search = searchEntry.Text?.ToLower() ?? string.Empty;
         groupListView.ClearValue(ListView.ItemsSourceProperty);
         groupListView.ItemsSource = search.Length > 0
-            ? Groups.Where(x => (x.Name ?? string.Empty).ToLower().Contains(search)).ToList()
+            ? Groups.Where(x => x.Name.ToLower().Contains(search)).ToList()
             : Groups;
     }
 
@@ -119,40 +119,13 @@ public partial class SunriseGroupPage : ContentPage
 
     private void ManageGroups_Clicked(object sender, EventArgs e)
     {
-        var config = new ActionSheetConfig()
+        UserDialogs.Instance.ActionSheet(new ActionSheetConfig()
             .SetTitle(AppResource.ManageGroups)
-            .Add(AppResource.CreateGroup, () => OpenPopup(new SelectResidents()));
-        // Edit, rename and delete list only the groups this resident owns, so they are offered
-        // only when there is one; leaving and members need some group.
-        var ownsGroup = Groups.Any(x => x.IsOwner);
-        if (ownsGroup)
-        {
-            config.Add(AppResource.EditResidents, () => OpenPopup(new EditGroup()))
-                  .Add(AppResource.Rename, () => OpenPopup(new RenameGroup()));
-        }
-        if (Groups.Any())
-        {
-            config.Add(AppResource.Leave, () => OpenPopup(new ExitGroup()));
-        }
-        if (ownsGroup)
-        {
-            config.Add(AppResource.Delete, () => OpenPopup(new DeleteGroups()));
-        }
-        if (Groups.Any())
-        {
-            config.Add(AppResource.Members, () => ChooseGroupForMembers());
-        }
-        UserDialogs.Instance.ActionSheet(config);
-    }
-
-    private void ChooseGroupForMembers()
-    {
-        var config = new ActionSheetConfig().SetTitle(AppResource.ChooseGroup);
-        foreach (var group in Groups)
-        {
-            config.Add(group.Name, () => OpenPopup(new SunriseGroupDetail(group)));
-        }
-        UserDialogs.Instance.ActionSheet(config);
+            .Add(AppResource.CreateGroup, () => OpenPopup(new SelectResidents()))
+            .Add(AppResource.EditResidents, () => OpenPopup(new EditGroup()))
+            .Add(AppResource.Rename, () => OpenPopup(new RenameGroup()))
+            .Add(AppResource.Leave, () => OpenPopup(new ExitGroup()))
+            .Add(AppResource.Delete, () => OpenPopup(new DeleteGroups())));
     }
 
     private async void OpenPopup(PopupPage popup)
