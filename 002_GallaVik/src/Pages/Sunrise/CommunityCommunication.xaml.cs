@@ -243,7 +243,7 @@ namespace GallaVik.Pages.Sunrise
                     listView = new ListView
                     {
                         VerticalOptions = LayoutOptions.FillAndExpand,
-                        ItemsSource = dategrouped,
+                        BindingContext = this,
                         BackgroundColor = Colors.White,
                         IsGroupingEnabled = true,
                         GroupHeaderTemplate = new DataTemplate(() => new MessageHeaderCell()),
@@ -251,6 +251,8 @@ namespace GallaVik.Pages.Sunrise
                         SeparatorVisibility = SeparatorVisibility.None,
                         ItemTemplate = new DataTemplate(() => new CommunityCommunicationMessageTemplate())
                     };
+                    // Bound, so the collection the poll replaces shows too.
+                    listView.SetBinding(ListView.ItemsSourceProperty, "dategrouped");
 
                     var attachattment = new Image()
                     {
@@ -379,9 +381,9 @@ namespace GallaVik.Pages.Sunrise
                     {
                         return;
                     }
-                    // This is the newest message id shown before this refresh. It is compared
+                    // This is the newest message id shown before this refresh (0 for none). It is compared
                     // below so that a poll with no new message leaves the scroll position alone.
-                    var lastId = dategrouped.LastOrDefault().LastOrDefault().MessageId;
+                    var lastId = dategrouped?.LastOrDefault()?.LastOrDefault()?.MessageId ?? 0;
 
                     _baseUrl = GallaVikPreferences.GetBaseUrl() + Domain.GetMessages;
 
@@ -702,7 +704,7 @@ namespace GallaVik.Pages.Sunrise
                             // Staff devices are notified only after a successful post. Tokens are
                             // split by device type, compared case-insensitively, and each platform
                             // gets its own request only when it has tokens.
-                            if (App.AdminMobileTokens.Any())
+                            if (App.AdminMobileTokens != null && App.AdminMobileTokens.Any())
                             {
                                 var ssid = new GenericWrapper<string>();
                                 var objHeaderModel = GenricHeaderSetting.SetHeader();
