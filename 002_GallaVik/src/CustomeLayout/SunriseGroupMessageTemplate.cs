@@ -384,10 +384,10 @@ public class SunriseGroupMessageTemplate : ViewCell
                 try
                 {
                     var rItem = e.Parameter as GroupMessage;
-                    // This assumes the cell sits exactly four parents below its ContentPage. If
-                    // that does not hold, the cast yields null and the exception is swallowed by
-                    // the catch below.
-                    ContentPage parentPage = this.Parent.Parent.Parent.Parent as ContentPage;
+                    // This assumes the cell sits exactly five parents below its ContentPage (list,
+                    // two stack layouts, content view). If that does not hold, the cast yields
+                    // null and the exception is swallowed by the catch below.
+                    ContentPage parentPage = this.Parent.Parent.Parent.Parent.Parent as ContentPage;
 
                     if (Pages.Sunrise.SunriseGroupMessagePage.listitemTapped.Contains(rItem.Id))
                     {
