@@ -20,8 +20,10 @@ namespace GallaVik.Tests
         {
             Phone.Output = null;
             var folder = Path.Combine(Path.GetTempPath(), "gallavik-tests", Guid.NewGuid().ToString("N"));
-            return Phone.Start(folder, server, reset: true).Run("tap Select Provider", "tap " + Steps.Sunrise,
-                "type UserName " + user, "type Password " + password, "tap Login", "menu", "tap Message Panel");
+            var phone = Phone.Start(folder, server, reset: true).Run("tap Select Provider", "tap " + Steps.Sunrise,
+                "type UserName " + user, "type Password " + password, "tap Login");
+            if (phone.Current.GetType().Name == "UserConsentPopup") phone.Run("tap Accept");   // Sunrise users' consent (U1)
+            return phone.Run("menu", "tap Message Panel");
         }
 
         // A server that outlives the phones, for two users on one community.
