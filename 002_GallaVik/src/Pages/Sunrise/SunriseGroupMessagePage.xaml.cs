@@ -229,9 +229,10 @@ public partial class SunriseGroupMessagePage : ContentPage, INotifyPropertyChang
                     HasUnevenRows = true,
                     SeparatorVisibility = SeparatorVisibility.None,
                     ItemTemplate = new DataTemplate(() => { return new SunriseGroupMessageTemplate(); }),
-                    ItemsSource = dategrouped,
                     VerticalOptions = LayoutOptions.FillAndExpand
                 };
+                // Bound, so the collection the poll replaces shows too.
+                listView.SetBinding(ListView.ItemsSourceProperty, "dategrouped");
 
                 Image Attachment = new Image
                 {
