@@ -61,18 +61,18 @@ namespace GallaVik.Tests
 
         public static string Number(string screen, string pattern) => Regex.Match(screen, pattern).Groups[1].Value;
 
-        // The staff member's app: log-in, then SmileApi/Smile calls with its token.
-        public static JsonElement Staff(Phone phone, string path, object body = null) => Task.Run(async () =>
+        // Another user's app (the staff's by default): log-in, then SmileApi/Smile calls with its token.
+        public static JsonElement Api(Phone phone, string path, object body = null, string user = "staff@sunriseoaks.example", string password = "Staff#2024") => Task.Run(async () =>
         {
             using var http = new HttpClient { BaseAddress = new Uri(phone.ServerUrl + "/c/sunriseoaks/SmileApi/Smile/") };
-            var login = await (await http.PostAsJsonAsync("LoginV2", new { Username = "staff@sunriseoaks.example", Password = "Staff#2024" })).Content.ReadFromJsonAsync<JsonElement>();
+            var login = await (await http.PostAsJsonAsync("LoginV2", new { Username = user, Password = password })).Content.ReadFromJsonAsync<JsonElement>();
             http.DefaultRequestHeaders.Add("AuthenticationToken", login.GetProperty("TokenId").GetString());
             var reply = body == null ? await http.GetAsync(path) : await http.PostAsJsonAsync(path, body);
             return await reply.Content.ReadFromJsonAsync<JsonElement>();
         }).Result;
 
         public static string Thread(Phone phone, int residentId, int moduleId) =>
-            Staff(phone, $"GetMessagesForStaffUpdated?residentId={residentId}&moduleId={moduleId}&pageNumber=1&pagecount=100").GetRawText();
+            Api(phone, $"GetMessagesForStaffUpdated?residentId={residentId}&moduleId={moduleId}&pageNumber=1&pagecount=100").GetRawText();
     }
 
     // J26, J27, U4-U6: messages of families and residents with the staff, resident groups and their chat,
@@ -95,7 +95,7 @@ namespace GallaVik.Tests
             var staffSees = Chat.Thread(phone, 201, 1);
             Assert.Contains("Is the hair salon open on Monday?", staffSees);
             Assert.Contains(image[(image.LastIndexOf('/') + 1)..], staffSees);
-            Chat.Staff(phone, "SendMessageUpdated", new { ResidentId = 201, SelectedResidents = new[] { 201 }, MessageContent = "Yes, from 9 to 12.", ModuleId = 1 });
+            Chat.Api(phone, "SendMessageUpdated", new { ResidentId = 201, SelectedResidents = new[] { 201 }, MessageContent = "Yes, from 9 to 12.", ModuleId = 1 });
             phone.Run("menu", "tap Message Panel");
             Assert.Contains("Yes, from 9 to 12.", phone.Render());
 
@@ -136,7 +136,7 @@ namespace GallaVik.Tests
             Assert.Contains("Could someone fix my reading lamp?", Chat.Thread(phone, 202, 2));
             Assert.Matches(@"\(image http\S+\.png\)", phone.Render());
 
-            Chat.Staff(phone, "SendMessageUpdated", new { ResidentId = 202, SelectedResidents = new[] { 202 }, MessageContent = "On our way this afternoon.", ModuleId = 2 });
+            Chat.Api(phone, "SendMessageUpdated", new { ResidentId = 202, SelectedResidents = new[] { 202 }, MessageContent = "On our way this afternoon.", ModuleId = 2 });
             Assert.True(phone.Until(() => phone.Render().Contains("On our way this afternoon."), TimeSpan.FromSeconds(12)));
 
             phone.Run("tap " + Chat.Row(phone, "reading lamp"), "tap copyicon.png");
@@ -200,6 +200,8 @@ namespace GallaVik.Tests
                 Assert.IsType<SunriseGroupMessagePage>(evelyn.Current);
                 Assert.Contains("Meteor shower at midnight!", evelyn.Render());
                 evelyn.Say("I'll bring blankets.");
+                Chat.Api(evelyn, "SendGroupMessage", new { Message = "Count me in.", GroupId = 6001 }, "irene@sunriseoaks.example", Resident);
+                Assert.True(evelyn.Until(() => evelyn.Render().Contains("Count me in."), TimeSpan.FromSeconds(12)));
                 evelyn.Run("tap " + Chat.Row(evelyn, "Meteor shower"), "tap copyicon.png");
                 Assert.Contains("[device] copied: Meteor shower at midnight!", Phone.Events);
 
