@@ -2,6 +2,7 @@ using System.Text.RegularExpressions;
 using DeviceHost;
 using GallaVik.Pages;
 using GallaVik.Pages.Sunrise;
+using SmileServer;
 using Xunit;
 
 namespace GallaVik.Tests
@@ -9,9 +10,8 @@ namespace GallaVik.Tests
     // J17-J21, J24, J25: upcoming and attended activities, activity detail, RSVP, calendars, MBS report.
     public class ActivitiesTests
     {
-        // Sunrise users answer the consent popup first.
-        static Phone Open(string community, string user, string password, string menuItem) =>
-            Steps.LogIn(community, user, password).Run(community == Steps.Sunrise ? ["tap Accept"] : []).Run("menu", "tap " + menuItem);
+        static Phone Open(string community, string user, string password, string menuItem, string server = null) =>
+            Steps.LogIn(community, user, password, server).Run("menu", "tap " + menuItem);
 
         // The [n] of the first line at or after the one showing `text` that shows `what` (e.g. that row's RSVP button).
         static string Ref(Phone phone, string text, string what)
@@ -95,6 +95,23 @@ namespace GallaVik.Tests
             phone.Run("OK").Run(Rsvp(phone, "Community Concert"));
             Assert.Contains("#NoPerson: \"3\"", phone.Render());
             Assert.Contains($"[{AppResource.Update}]", phone.Render());
+        }
+
+        [Fact]
+        public void When_residents_have_filled_an_activity_the_family_limit_check_refuses_it()
+        {
+            using var server = SmileServerHost.Start();
+            foreach (var resident in new[] { "resident", "evelyn", "irene" })   // three places
+            {
+                using var phone = Open(Steps.Sunrise, resident + "@sunriseoaks.example", "Resident#2024", "Activities", server.BaseAddress());
+                phone.Run(Rsvp(phone, "Community Concert")).Run("tap Yes");
+                Assert.Contains(AppResource.RsvpSuccessful, phone.Dialog);
+            }
+            using var family = Open(Steps.Sunrise, "family@sunriseoaks.example", "Family#2024", "Activities", server.BaseAddress());
+            family.Run(Rsvp(family, "Community Concert"));
+            Assert.Contains("Community Concert is full (3 places).", family.Dialog);
+            family.Run("OK");
+            Assert.IsType<UpComingEventsPage>(family.Current);
         }
 
         [Fact]
