@@ -16,15 +16,8 @@ namespace GallaVik.Tests
     static class Chat
     {
         // A phone logged in on the given server (null: its own), showing the page the menu's "Message Panel" opens.
-        public static Phone Messages(string user, string password, string server = null)
-        {
-            Phone.Output = null;
-            var folder = Path.Combine(Path.GetTempPath(), "gallavik-tests", Guid.NewGuid().ToString("N"));
-            var phone = Phone.Start(folder, server, reset: true).Run("tap Select Provider", "tap " + Steps.Sunrise,
-                "type UserName " + user, "type Password " + password, "tap Login");
-            if (phone.Current.GetType().Name == "UserConsentPopup") phone.Run("tap Accept");   // Sunrise users' consent (U1)
-            return phone.Run("menu", "tap Message Panel");
-        }
+        public static Phone Messages(string user, string password, string server = null) =>
+            Steps.LogIn(Steps.Sunrise, user, password, server).Run("menu", "tap Message Panel");
 
         // A server that outlives the phones, for two users on one community.
         public static WebApplication Server() => Task.Run(() => SmileServerHost.Start("http://127.0.0.1:0")).Result;
