@@ -269,6 +269,7 @@ public class DashboardItemListCell : ViewCell
                                     PageNavigator((Page)new SmileVirtualTourList());
                                     break;
                                 case "Dossier social":
+                                case "My Social Record":
                                 case "Social Record":
                                     Utility.TrackPageEvent("Social Record");
                                     break;

@@ -201,12 +201,13 @@ namespace GallaVik.Tests
 
         // "Social Record" has no page: the entry opens nothing (the switch only tracks the visit).
         [Fact]
-        public void Social_record_opens_no_page()
+        public void Social_record_is_only_recorded_and_opens_no_page()
         {
             using var phone = Steps.LogIn(Steps.Sunrise, "admin@sunriseoaks.example", "Admin#2024").Run("menu");
             var menu = Assert.IsType<LeftMenu>(phone.Window.Page);
             var detail = menu.Detail;
             phone.Run("tap " + AppResource.SocialRecord);
+            Assert.Contains(Microsoft.AppCenter.Analytics.Analytics.Events, e => e.Properties?.Values.Contains("SunriseOaks : Social Record") == true);
             Assert.Same(detail, menu.Detail);
             Assert.Same(menu, phone.Window.Page);
         }

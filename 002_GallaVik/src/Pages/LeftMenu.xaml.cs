@@ -574,6 +574,7 @@ public partial class LeftMenu : FlyoutPage
                         break;
                     // This item is only tracked and opens no page.
                     case "Dossier social":
+                    case "My Social Record":
                     case "Social Record":
                         Utility.TrackPageEvent("Social Record");
                         break;
