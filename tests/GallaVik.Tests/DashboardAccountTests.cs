@@ -68,6 +68,7 @@ namespace GallaVik.Tests
             Assert.IsType<StaffDirectoryMasterPage>(phone.Window.Page);
             phone.Run("tap dashboard.png").Menu("Our Moments Album");
             Assert.IsType<AdminMemorableMomentsMenu>(phone.Window.Page);
+            Assert.DoesNotContain("My Social Record", phone.Run("tap dashboard.png", "menu").Render());
         }
 
         [Fact]
@@ -180,6 +181,15 @@ namespace GallaVik.Tests
             Assert.False(GallaVikPreferences.GetBiometricPreference());
             phone.Run("type UserName " + MapleResident, "type Password Maple#2025", "tap Login");
             Assert.IsType<Home>(phone.Current);
+
+            // The server leaves out the entries a role has no page for.
+            using var sunrise = Steps.LogIn(Steps.Sunrise, "resident@sunriseoaks.example", "Resident#2024");
+            foreach (var screen in new[] { sunrise.Render(), sunrise.Run("menu").Render() })
+            {
+                Assert.Contains("Maintenance", screen);
+                Assert.DoesNotContain("Resident Messages", screen);
+                Assert.DoesNotContain("Clubs", screen);
+            }
         }
 
         [Fact]
@@ -192,6 +202,11 @@ namespace GallaVik.Tests
             Assert.IsType<Login>(phone.Current);
             Assert.False(App.IsLoggedIn);
             Assert.False(DashboardSteps.Server(phone).Sessions.ContainsKey(token));
+
+            // The ⋮ of the Service Directory logs out too.
+            phone.Run("type UserName admin@maplegrove.example", "type Password Admin#2024", "tap Login").Menu("Service Directory").Run("menu", "tap nav.png", "Logout");
+            Assert.IsType<Login>(phone.Current);
+            Assert.False(App.IsLoggedIn);
         }
 
         [Fact]

@@ -164,7 +164,9 @@ namespace GallaVik.Tests
             phone.Run("tap Irene Dubois", "OK");
             Assert.DoesNotContain("Stargazers", phone.Render());
 
-            phone.Run("tap Manage Groups", "Delete").Tick("Garden Friends").Run("tap Delete", "Delete", "OK");
+            phone.Run("tap Manage Groups", "Delete").Tick("Garden Friends").Run("tap Delete", "Cancel");
+            Assert.Null(phone.Loading);
+            phone.Run("tap Delete", "Delete", "OK");
             Assert.DoesNotContain("Garden Friends", phone.Render());
             Assert.IsType<SunriseGroupPage>(phone.Current);
         }

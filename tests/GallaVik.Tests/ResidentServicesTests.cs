@@ -7,7 +7,7 @@ using Xunit;
 namespace GallaVik.Tests
 {
     // J34 life story, J35 maintenance, J40/J41 newsletters and menus, J42 games, J43 virtual tour,
-    // J44 calendar event, J45 review link, J46 social record: from the menu, as the role.
+    // J44 calendar event, J45 review link: from the menu, as the role.
     public class ResidentServicesTests
     {
         static Phone Resident(string community) => community == Steps.Maple
@@ -197,19 +197,6 @@ namespace GallaVik.Tests
                 Assert.Contains(AppResource.NoReviewLinkAvailable, phone.Dialog);
             using (var phone = Steps.LogIn(Steps.Sunrise, "family@sunriseoaks.example", "Family#2024").Run("menu", "tap Feedback"))
                 Assert.Contains(AppResource.NoFeedBackLinkAvailable, phone.Dialog);
-        }
-
-        // "Social Record" has no page: the entry opens nothing (the switch only tracks the visit).
-        [Fact]
-        public void Social_record_is_only_recorded_and_opens_no_page()
-        {
-            using var phone = Steps.LogIn(Steps.Sunrise, "admin@sunriseoaks.example", "Admin#2024").Run("menu");
-            var menu = Assert.IsType<LeftMenu>(phone.Window.Page);
-            var detail = menu.Detail;
-            phone.Run("tap " + AppResource.SocialRecord);
-            Assert.Contains(Microsoft.AppCenter.Analytics.Analytics.Events, e => e.Properties?.Values.Contains("SunriseOaks : Social Record") == true);
-            Assert.Same(detail, menu.Detail);
-            Assert.Same(menu, phone.Window.Page);
         }
     }
 }

@@ -55,10 +55,9 @@ public partial class StaffDirectoryMasterPage : FlyoutPage
             {
                 try
                 {
-                     // The popup anchors to the first child of the detail page's root layout; if
-                     // the detail is not a SmileStaffDirectory with a StackLayout content, the
-                     // cast fails and the menu does not open.
-                     var scrolView = (((((Detail as NavigationPage).RootPage as SmileStaffDirectory).Content as StackLayout).Children[0]) as Microsoft.Maui.Controls.View);
+                     // The popup anchors to the first child of the detail page's root layout,
+                     // which sits inside the page's ContentView.
+                     var scrolView = ((((((Detail as NavigationPage).RootPage as SmileStaffDirectory).Content as ContentView).Content as StackLayout).Children[0]) as Microsoft.Maui.Controls.View);
                      Popup?.ShowPopup(scrolView);
                 }
                 catch (Exception ex) { }

@@ -125,10 +125,9 @@ public partial class DeleteGroups : PopupPage
         // With nothing ticked, no request is made and an error is shown.
         if (SelectedGroups.Any())
         {
-            UserDialogs.Instance.ShowLoading();
-
             if (await UserDialogs.Instance.ConfirmAsync(new Controls.UserDialogs.Maui.ConfirmConfig { Message = AppResource.DeleteGroupWarning, OkText = AppResource.Delete, CancelText = AppResource.Cancel }))
             {
+                UserDialogs.Instance.ShowLoading();
                 HeaderModel headerModel = GenricHeaderSetting.SetHeader();
                 string url = GallaVikPreferences.GetBaseUrl() + Domain.RemoveResidentUserGroup;
                 // All ticked ids go in one request, for example 3, 7 and 12 become "3,7,12".
