@@ -13,11 +13,17 @@ namespace Plugins
             }
         }
 
-        public static Page Page => Application.Current?.Windows.FirstOrDefault()?.Page;
+        // A dialog asked before the window shows a page (e.g. from App()) waits for it, as a phone shows it over the app.
+        public static async Task<Page> PageAsync()
+        {
+            Page page;
+            while ((page = Application.Current?.Windows.FirstOrDefault()?.Page) == null) await Task.Delay(20);
+            return page;
+        }
 
         // Asks the user for a line on the device (a prompt); null when cancelled.
-        public static Task<string> Ask(string title, string message) =>
-            Page?.DisplayPromptAsync(title, message) ?? Task.FromResult<string>(null);
+        public static async Task<string> Ask(string title, string message) =>
+            await (await PageAsync()).DisplayPromptAsync(title, message);
 
         // Files of the phone's folder named in a comma-separated answer.
         public static async Task<List<string>> AskFiles(string title)

@@ -1,5 +1,6 @@
 using GallaVik.Pages;
 using DeviceHost;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace GallaVik.Tests
@@ -16,6 +17,22 @@ namespace GallaVik.Tests
             var screen = phone.Run("tap Select Provider").Render();
             Assert.Contains(Steps.Sunrise, screen);
             Assert.Contains(Steps.Maple, screen);
+        }
+
+        [Fact]
+        public void An_unsupported_version_asks_for_the_update_then_closes()
+        {
+            var seed = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".json");
+            var json = JsonNode.Parse(File.ReadAllText(SmileServer.Store.DefaultSeedPath));
+            json["AppVersions"][0]["Version"] = new JsonArray("1.1.0", "1.2.0");
+            File.WriteAllText(seed, json.ToJsonString());
+            using var server = SmileServer.SmileServerHost.Start(seedPath: seed);
+            using var phone = Steps.Fresh(SmileServer.SmileServerHost.BaseAddress(server));
+            Assert.Contains("Please update to the latest version", phone.Dialog);
+            Assert.False(phone.Closed);
+            phone.Run("Yes");
+            Assert.Contains(Phone.Events, e => e.Contains("play.google.com"));
+            Assert.True(phone.Closed);
         }
 
         [Fact]

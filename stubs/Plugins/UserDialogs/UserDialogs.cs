@@ -51,14 +51,13 @@ namespace Controls.UserDialogs.Maui
 
         public IDisposable Alert(string message, string title = null, string okText = null, string icon = null, Action action = null)
         {
-            Show(Plugins.Device.Page?.DisplayAlertAsync(title, message, okText ?? "OK"), action);
+            Show(title, message, okText ?? "OK", action);
             return new Done();
         }
 
         public async Task<bool> ConfirmAsync(ConfirmConfig config, CancellationToken? cancelToken = null)
         {
-            var page = Plugins.Device.Page;
-            return page != null && await page.DisplayAlertAsync(config.Title, config.Message, config.OkText, config.CancelText);
+            return await (await Plugins.Device.PageAsync()).DisplayAlertAsync(config.Title, config.Message, config.OkText, config.CancelText);
         }
 
         public IDisposable ActionSheet(ActionSheetConfig config)
@@ -73,17 +72,15 @@ namespace Controls.UserDialogs.Maui
             return new Done();
         }
 
-        static async void Show(Task shown, Action then)
+        static async void Show(string title, string message, string ok, Action then)
         {
-            if (shown != null) await shown;
+            await (await Plugins.Device.PageAsync()).DisplayAlertAsync(title, message, ok);
             then?.Invoke();
         }
 
         static async void Pick(ActionSheetConfig config)
         {
-            var page = Plugins.Device.Page;
-            if (page == null) return;
-            var chosen = await page.DisplayActionSheetAsync(config.Title, "Cancel", null, config.Options.Select(o => o.Text).ToArray());
+            var chosen = await (await Plugins.Device.PageAsync()).DisplayActionSheetAsync(config.Title, "Cancel", null, config.Options.Select(o => o.Text).ToArray());
             config.Options.FirstOrDefault(o => o.Text == chosen)?.Action?.Invoke();
         }
 
