@@ -40,6 +40,7 @@ public sealed class Phone : IDisposable
     public bool Closed { get; set; }                  // the app closed itself (ICloseApplication)
     public bool PushRegistered { get; set; }
     public int Badge { get; set; }
+    public string Notification { get; private set; } // the push notification shown ("title: body"), until tapped
     public List<string> Calendar { get; } = new();    // the phone's calendar app
 
     public Page Current => Screen.Current;
@@ -101,8 +102,50 @@ public sealed class Phone : IDisposable
         foreach (var p in ((IVisualTreeElement)phone.Window).GetVisualTreeDescendants().OfType<Page>()) p.IsPlatformEnabled = true;
         ((IWindow)phone.Window).Created();     // App.OnStart
         ((IWindow)phone.Window).Activated();
+        phone.push = new Timer(_ => phone.FetchPushes(), null, 1000, 1000);
         phone.Pump();
         return phone;
+    }
+
+    // In place of FCM and MyFirebaseMessagingService: pushes for this phone's token come from the server; each is shown
+    // (setting FromNotificationStatus and the badge) only while the user's notification preference is on.
+    Timer push;
+    static readonly HttpClient Fcm = new();
+
+    async void FetchPushes()
+    {
+        try
+        {
+            var json = await Fcm.GetStringAsync($"{ServerUrl}/fcm/fcm-{DeviceId}");
+            foreach (var p in System.Text.Json.JsonDocument.Parse(json).RootElement.EnumerateArray())
+            {
+                var text = p.GetProperty("Title").GetString() + ": " + p.GetProperty("Body").GetString();
+                Loop.Post(() =>
+                {
+                    if (!GallaVik.Helpers.GallaVikPreferences.GetNotificationPreference()) return;
+                    GallaVik.Helpers.GallaVikPreferences.SetFromNotificationStatus(true);
+                    Badge = 1;
+                    Notification = text;
+                });
+            }
+        }
+        catch (Exception)
+        {
+        }
+    }
+
+    // Tapping the notification: the app goes to the background and Android brings its activity back.
+    string TapNotification()
+    {
+        if (Notification == null) return "?? no notification is shown";
+        Notification = null;
+        var w = (IWindow)Window;
+        w.Deactivated();
+        w.Stopped();     // App.OnSleep
+        Pump();
+        w.Resumed();     // App.OnResume
+        w.Activated();
+        return "";
     }
 
     // The app's fixed hosts are settings read with coded defaults; the phone points them at the server. A community
@@ -144,7 +187,8 @@ public sealed class Phone : IDisposable
         rendered = false;
         var words = command.Trim().Split(' ', 2);
         string reply;
-        if (words[0] == "sleep")
+        if (words[0] == "notification") reply = TapNotification();
+        else if (words[0] == "sleep")
         {
             Pump(TimeSpan.FromMilliseconds(int.TryParse(words.ElementAtOrDefault(1), out var ms) ? ms : 1000), true);
             reply = "";
@@ -189,6 +233,7 @@ public sealed class Phone : IDisposable
     public void Dispose()
     {
         if (Instance == this) Instance = null;
+        push?.Dispose();
         var server = Server;
         if (server != null) Task.Run(() => server.StopAsync()).Wait();
         Server = null;

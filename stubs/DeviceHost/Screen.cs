@@ -55,6 +55,7 @@ public class Screen(Window window, UiLoop loop)
 
         if (UserDialogs.Loading != null) sb.AppendLine($"(loading: {UserDialogs.Loading})");
         for (; ToastsShown < UserDialogs.Toasts.Count; ToastsShown++) sb.AppendLine($"(toast: {UserDialogs.Toasts[ToastsShown]})");
+        if (Phone.Instance?.Notification is string n) sb.AppendLine($"(notification: {n})");
         if (AlertProxy.Pending.Count > 0)
             sb.AppendLine(AlertProxy.Pending[0].Text + (AlertProxy.Pending.Count > 1 ? $"   (+{AlertProxy.Pending.Count - 1} more)" : ""));
 
@@ -301,6 +302,7 @@ public class Screen(Window window, UiLoop loop)
           menu             open/close the flyout menu
           back             the phone's back button
           sleep ms         let the app run for ms
+          notification     tap the push notification shown
           screen           print the page again
           quit             stop the phone
           while a dialog is open: its answer (the button text or number; for a prompt any text, /cancel)

@@ -149,6 +149,8 @@ namespace SmileServer
     {
         public string Platform { get; set; }
         public List<string> Tokens { get; set; } = new();
+        /// <summary>The tokens whose phones have not fetched it yet.</summary>
+        public List<string> Waiting { get; set; } = new();
         public string Message { get; set; }
         public int BadgeCount { get; set; }
         public int FromUserId { get; set; }

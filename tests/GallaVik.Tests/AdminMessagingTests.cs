@@ -51,6 +51,35 @@ namespace GallaVik.Tests
             Assert.Contains("Garden party on Friday", family);
         }
 
+        // J16: a second person's phone runs as its own process (one app per process), on the commands given.
+        static string AnotherPhone(WebApplication server, params string[] commands)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "gallavik-tests", Guid.NewGuid().ToString("N"));
+            var start = new System.Diagnostics.ProcessStartInfo("dotnet", [Path.Combine(AppContext.BaseDirectory, "DeviceHost.dll"), "--reset", "--folder", folder, "--server", server.BaseAddress()])
+            { RedirectStandardInput = true, RedirectStandardOutput = true };
+            using var process = System.Diagnostics.Process.Start(start);
+            process.StandardInput.Write(string.Join("\n", commands) + "\n");
+            process.StandardInput.Close();
+            var output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            Assert.DoesNotMatch(@"(?m)^(\?\?|!!)", output);
+            return output;
+        }
+
+        [Fact]
+        public void J16_the_admins_answer_reaches_the_family_as_a_push_that_opens_the_messages()
+        {
+            using var server = SmileServerHost.Start();
+            using var family = On(server, Steps.Maple, "family@maplegrove.example", "Family#2024");
+            Assert.Contains("Message sent successfully.", AnotherPhone(server, "tap Select Provider", "tap Maple Grove", "type UserName admin@maplegrove.example",
+                "type Password Admin#2024", "tap Login", "menu", "tap Message Panel", "menu", "type 6 Lunch is at noon", "tap send.png"));
+            Assert.True(family.Until(() => family.Notification != null));
+            Assert.Contains("(notification: Smile: You have a new message)", family.Render());
+            family.Run("notification");
+            Assert.IsType<GallaVik.Pages.Message>(family.Current);
+            Assert.Contains("Lunch is at noon", family.Render());
+        }
+
         [Fact]
         public void J29_sunrise_resident_chat_lists_resident_users_and_the_staff_post_waits_for_approval()
         {

@@ -1,6 +1,6 @@
 // Stands in for the web server's messaging routes under SmileApi/Smile (family F2C, resident R2C,
 // resident-to-resident/staff R2R): reads, sends (with attachments), edit, approve, deletes, mark-as-read,
-// the admins' resident lists with unread/pending counts, and the notify host's two bulk-push URLs.
+// the admins' resident lists with unread/pending counts, the notify host's two bulk-push URLs and FCM's delivery.
 using System.Globalization;
 using System.Text.Json;
 
@@ -215,6 +215,7 @@ namespace SmileServer.Endpoints
                         {
                             Platform = platform,
                             Tokens = body.Tokens,
+                            Waiting = body.Tokens.ToList(),
                             Message = body.Message,
                             BadgeCount = body.BadgeCount,
                             FromUserId = ctx.ResolveCaller()?.Id ?? 0,
@@ -222,6 +223,13 @@ namespace SmileServer.Endpoints
                         });
                     return Replies.GW($"Notification sent to {body.Tokens.Count} {platform} device(s).");
                 });
+
+            // In place of FCM: a phone fetches the pushes waiting for its token, each once (title, body).
+            app.MapGet("fcm/{token}", (string token, Store store) =>
+            {
+                lock (store.Lock)
+                    return store.PushNotifications.Where(p => p.Waiting.Remove(token)).Select(p => new { Title = "Smile", Body = p.Message }).ToList();
+            });
         }
 
         const int F2C = Store.F2C, R2C = Store.R2C, R2R = Store.R2R;
