@@ -164,7 +164,7 @@ public static class Dependencies
             {
                 GallaVikPreferences.SetNotificationPreference(true);
                 P.PushRegistered = true;
-                var token = "fcm-" + P.DeviceId;
+                var token = P.PushToken;
                 if (GallaVikPreferences.GetDeviceToken() != token || GallaVikPreferences.GetBaseUrl() != GallaVikPreferences.GetOldBaseUrl())
                 {
                     var oldToken = GallaVikPreferences.GetDeviceToken();

@@ -33,6 +33,7 @@ public sealed class Phone : IDisposable
     public string ServerUrl { get; private set; }     // SmileServer root, no trailing slash
     public WebApplication Server { get; private set; } // the in-process server, when this phone started one
     public string DeviceId { get; private set; }
+    public string PushToken => "fcm-" + DeviceId;      // the phone's FCM token
     public UiLoop Loop { get; private set; }
     public Application App { get; private set; }
     public Window Window { get; private set; }
@@ -116,7 +117,7 @@ public sealed class Phone : IDisposable
     {
         try
         {
-            var json = await Fcm.GetStringAsync($"{ServerUrl}/fcm/fcm-{DeviceId}");
+            var json = await Fcm.GetStringAsync($"{ServerUrl}/fcm/{PushToken}");
             foreach (var p in System.Text.Json.JsonDocument.Parse(json).RootElement.EnumerateArray())
             {
                 var text = p.GetProperty("Title").GetString() + ": " + p.GetProperty("Body").GetString();
