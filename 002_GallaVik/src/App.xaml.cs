@@ -77,11 +77,11 @@ namespace GallaVik
                 {
                     // The store list is checked first and the test list only on a miss. A match in
                     // either list counts as supported.
-                    var contain = resultversions.Where(x => x.Name.ToLower().Equals("ios")).FirstOrDefault().Version.Contains(version);
+                    var contain = resultversions.Where(x => x.Name.ToLower().Equals("ios")).FirstOrDefault()?.Version.Contains(version) == true;
                     if (!contain)
                     {
                        
-                        contain = resultversions.Where(x => x.Name.ToLower().Equals("ios-test")).FirstOrDefault().Version.Contains(version);
+                        contain = resultversions.Where(x => x.Name.ToLower().Equals("ios-test")).FirstOrDefault()?.Version.Contains(version) == true;
                         if(contain)
                         {
                             CversionExit = false;
@@ -93,11 +93,11 @@ namespace GallaVik
                 }
                 else
                 {
-                    var contain = resultversions.Where(x => x.Name.ToLower().Equals("android")).FirstOrDefault().Version.Contains(version);
+                    var contain = resultversions.Where(x => x.Name.ToLower().Equals("android")).FirstOrDefault()?.Version.Contains(version) == true;
                     if (!contain)
                     {
                         
-                        contain = resultversions.Where(x => x.Name.ToLower().Equals("android-test")).FirstOrDefault().Version.Contains(version);
+                        contain = resultversions.Where(x => x.Name.ToLower().Equals("android-test")).FirstOrDefault()?.Version.Contains(version) == true;
                         if (contain)
                         {
                             CversionExit = false;
