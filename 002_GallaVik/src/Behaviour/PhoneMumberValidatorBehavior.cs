@@ -36,7 +36,7 @@ namespace GallaVik.Behaviour
             // The match is unanchored, so a valid number anywhere in longer text passes. A match
             // taking more than 250 ms throws RegexMatchTimeoutException instead of returning
             // false.
-            IsValid = Regex.IsMatch(e.NewTextValue, emailRegex, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
+            IsValid = e.NewTextValue != null && Regex.IsMatch(e.NewTextValue, emailRegex, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
             ((Entry)sender).TextColor = IsValid ? Colors.Black : Colors.Red;
         }
 
