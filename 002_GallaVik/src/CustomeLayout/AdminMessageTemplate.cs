@@ -179,6 +179,7 @@ public class AdminMessageTemplate : ViewCell
                     _extension = System.IO.Path.GetExtension(attachmentURL);
                     // Contains is used rather than equality, and the list carries upper-case
                     // spellings, so ".PNG" and ".JPG" also count as images.
+                    _isImage = false;
                     foreach (var extension in _validExtensions)
                     {
                         if (_extension.Contains(extension))
@@ -271,6 +272,7 @@ public class AdminMessageTemplate : ViewCell
                             Browser.Default.OpenAsync(new Uri(Attachment_Label.Text));
                         };
                         PdfImage.GestureRecognizers.Add(PDFFileTap);
+                        Attachment_Image_List.Add(ext == ".mp4" ? VideoImage : PdfImage);
                     }
                 }
             }
@@ -291,7 +293,7 @@ public class AdminMessageTemplate : ViewCell
                 }
                 if (item.Attachments.Count > 0) 
                 {
-                    if (_isImage)
+                    if (Attachment_Image_List.Count > 0)
                     {
                         foreach (var childs in Attachment_Image_List)
                         {
@@ -350,7 +352,7 @@ public class AdminMessageTemplate : ViewCell
                 }
                 if (item.Attachments.Count > 0)
                 {
-                    if (_isImage)
+                    if (Attachment_Image_List.Count > 0)
                     {
                         foreach (var childs in Attachment_Image_List)
                         {
@@ -457,7 +459,8 @@ public class AdminMessageTemplate : ViewCell
             };
             // The page sends ResetColor to clear the highlight on every cell once it has handled
             // the selection.
-            MessagingCenter.Subscribe<string, string>("AdminMessagePage", "ResetColor", (sender, arg) =>
+            MessagingCenter.Unsubscribe<string, string>(this, "ResetColor");
+            MessagingCenter.Subscribe<string, string>(this, "ResetColor", (sender, arg) =>
             {
                 stacklayoutMessageView.BackgroundColor = Colors.White;
             });
@@ -512,9 +515,9 @@ public class AdminMessageTemplate : ViewCell
                                 isDownloading = IsDownloading(downloadFile);
                             }
                             UserDialogs.Instance.HideHud();
-                            // The toast is shown once polling stops, which happens for completed,
-                            // canceled or failed downloads alike.
-                            if (!isDownloading)
+                            // The toast is shown once polling stops, and only when the download
+                            // completed.
+                            if (downloadFile.Status == DownloadFileStatus.COMPLETED)
                             {
                                 DependencyService.Get<IToast>().ShowToast(AppResource.FileDownloaded);							
                             }
