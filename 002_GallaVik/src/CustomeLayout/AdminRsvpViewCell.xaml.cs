@@ -54,6 +54,12 @@ public partial class AdminRsvpViewCell : ViewCell
     {         
         Participants model = BindingContext as Participants;
 
+        // Unticking a preselected resident clears its preselection so the toggle below removes it.
+        if (model.IsSelected && !e.Value)
+        {
+            model.IsSelected = false;
+        }
+
         if (!model.IsSelected)
         {
             var viewModel = BindingContext as Participants;
