@@ -33,7 +33,7 @@ public partial class LifestoryMasterViewCell : ViewCell
         View.BackgroundColor = Color.FromArgb(Constant.BaseColor);
         // Only one row stays highlighted: the previous one goes back to white before this row is
         // recorded.
-        if (LifestoryMasterPage.oldItem != null)
+        if (LifestoryMasterPage.oldItem != null && LifestoryMasterPage.oldItem != View)
         {
             LifestoryMasterPage.oldItem.BackgroundColor = Colors.White;
         }
