@@ -178,6 +178,7 @@ namespace GallaVik.CustomeLayout
                         // Contains and is case-sensitive, so only the casings listed in
                         // _validExtensions count as images.
                         _extension = System.IO.Path.GetExtension(Path);
+                        _isImage = false;
                         foreach (var extension in _validExtensions)
                         {
                             if (_extension.Contains(extension))
@@ -185,8 +186,7 @@ namespace GallaVik.CustomeLayout
                                 _isImage = true;
                             }
                         }
-                        // _isImage is a field, not a local, so its value carries over from earlier
-                        // attachments in the loop.
+                        // _isImage is a field; it is cleared above for each attachment in the loop.
                         if (_isImage)
                         {
                             Image Attachment_Image = new Image()
@@ -249,9 +249,10 @@ namespace GallaVik.CustomeLayout
                                 WidthRequest = 50,
                                 HeightRequest = 50
                             };
-                            // ext is a field that is overwritten on each non-image attachment, so
-                            // the last one decides whether the video or the PDF icon is shown.
+                            // ext is a field that is overwritten on each non-image attachment; it
+                            // decides whether the video or the PDF icon is collected for this one.
                             ext = System.IO.Path.GetExtension(PathValue);
+                            Attachment_Image_List.Add(ext == ".mp4" ? VideoImage : PdfImage);
                             var AttachmentTap = new TapGestureRecognizer();
                             AttachmentTap.Tapped += (s, e) =>
                             {
@@ -295,10 +296,9 @@ namespace GallaVik.CustomeLayout
                     if (item.Attachments.Count > 0)
                     {
 
-                        // Only one kind of attachment is added per row: all collected images, or a
-                        // single video or document icon. Anything other than .mp4 gets the
-                        // document icon.
-                        if (_isImage)
+                        // Every attachment is collected in order: images, and a video or document
+                        // icon for the others. Anything other than .mp4 gets the document icon.
+                        if (Attachment_Image_List.Count > 0)
                         {
                             foreach (var atchimg in Attachment_Image_List)
                             {
@@ -345,7 +345,7 @@ namespace GallaVik.CustomeLayout
                     }
                     if (item.Attachments.Count > 0)
                     {
-                        if (_isImage)
+                        if (Attachment_Image_List.Count > 0)
                         {
                             foreach (var atchimg in Attachment_Image_List)
                             {
@@ -468,9 +468,8 @@ namespace GallaVik.CustomeLayout
                                 isDownloading = IsDownloading(file);
                             }
                             UserDialogs.Instance.HideHud();
-                            // The loop only exits when this is false, so the "downloaded" toast
-                            // also appears after a canceled or failed download.
-                            if (!isDownloading)
+                            // The "downloaded" toast appears only when the download completed.
+                            if (file.Status == DownloadFileStatus.COMPLETED)
                             {
                                 DependencyService.Get<IToast>().ShowToast(AppResource.FileDownloaded);
                             }
