@@ -66,6 +66,8 @@ public partial class ResidentDirectoryForAdminViewCell : ViewCell
     /// </summary>
     public void SelectAllNone()
     {
+        var fireCheckChange = App.FireCheckChange;
+        App.FireCheckChange = false;
         ResidentDirectoryMasterPageForAdmin.SelectedResidents.Clear();
         if (ResidentDirectoryMasterPageForAdmin.IsAllChecked)
         {
@@ -91,6 +93,7 @@ public partial class ResidentDirectoryForAdminViewCell : ViewCell
             }
             ResidentDirectoryMasterPageForAdmin.SendMessageToMulipleButton.IsVisible = true;
         }
+        App.FireCheckChange = fireCheckChange;
     }
 
     private void chkUser_CheckedChanged(object sender, CheckedChangedEventArgs e)
