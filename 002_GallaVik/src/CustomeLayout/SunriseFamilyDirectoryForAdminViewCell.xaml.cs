@@ -36,7 +36,9 @@ namespace GallaVik.CustomeLayout
                 if (SunriseAdminFamilyMessageMasterPage.SelectedResidents.Any())
                 {
                     SunriseAdminFamilyMessageMasterPage.IsAllChecked = true;
+                    App.FireCheckChange = false;
                     SelectAllNone();
+                    App.FireCheckChange = true;
                 }
                 var _selectedResident = BindingContext as ResidentByCommunication;
                 View.BackgroundColor = Color.FromArgb(Constant.BaseColor);
@@ -61,7 +63,9 @@ namespace GallaVik.CustomeLayout
                 {
                     SunriseAdminFamilyMessageMasterPage.SelectedResidents.Clear();
                 }
+                App.FireCheckChange = false;
                 SelectAllNone();
+                App.FireCheckChange = true;
             }
         }
         /// <summary>
