@@ -421,9 +421,10 @@ public class SunriseGroupMessageTemplate : ViewCell
                 catch (Exception) { }
             };
 
-            // The page can send "ResetColor" to clear the highlight on every cell. A new
-            // subscription is made on each binding change.
-            MessagingCenter.Subscribe<string, string>("SunriseGroupPage", "ResetColor", (sender, arg) =>
+            // The page can send "ResetColor" to clear the highlight on every cell. Each binding
+            // change replaces this cell's previous subscription.
+            MessagingCenter.Unsubscribe<string, string>(this, "ResetColor");
+            MessagingCenter.Subscribe<string, string>(this, "ResetColor", (sender, arg) =>
             {
                 stacklayoutMessageView.BackgroundColor = Colors.White;
             });
