@@ -158,11 +158,14 @@ public partial class SunriseResidentDirectoryForAdminViewCell : ViewCell
         }
         else
         {
+            var fireCheckChange = App.FireCheckChange;
+            App.FireCheckChange = false;
             foreach (var item in Pages.Sunrise.SunriseAdminResidentMessageMasterPage.CellList)
             {
                 item.chkUser.IsChecked = true;
                 item.View.BackgroundColor = Colors.White;
             }
+            App.FireCheckChange = fireCheckChange;
             Pages.Sunrise.SunriseAdminResidentMessageMasterPage.IsAllChecked = true;
             foreach (var userId in Pages.Sunrise.SunriseAdminResidentMessageMasterPage.AllResidents)
             {
