@@ -32,6 +32,9 @@ namespace GallaVik.Droid.Depandencies
                 if (player != null && player.IsPlaying)
                     player.Pause();
 
+                if (player != null)
+                    player.Release();
+
                 // A new player is made on every call. Prepare is synchronous, so Start runs only
                 // after the source has loaded.
                 player = new MediaPlayer();
