@@ -2,6 +2,7 @@ using Android.Content;
 using Android.Provider;
 using GallaVik.DependancyService;
 using GallaVik.ResponseModel;
+using System;
 using System.Threading.Tasks;
 
 namespace GallaVik.Droid.Depandencies
@@ -19,11 +20,11 @@ namespace GallaVik.Droid.Depandencies
             calendarIntent.PutExtra(CalendarContract.Events.InterfaceConsts.Title, appointment.Title);
             // WhereWhen and Description joined by a single space.
             calendarIntent.PutExtra(CalendarContract.Events.InterfaceConsts.Description, appointment.WhereWhen + " " + appointment.Description);
-            calendarIntent.PutExtra(CalendarContract.Events.InterfaceConsts.Dtstart, appointment.ExpireDate.Millisecond);
-            calendarIntent.PutExtra(CalendarContract.Events.InterfaceConsts.Dtend, appointment.ExpireDate.AddHours(1).Millisecond);
-            calendarIntent.PutExtra(CalendarContract.ExtraEventBeginTime, appointment.ExpireDate.Millisecond);
+            calendarIntent.PutExtra(CalendarContract.Events.InterfaceConsts.Dtstart, new DateTimeOffset(appointment.ExpireDate).ToUnixTimeMilliseconds());
+            calendarIntent.PutExtra(CalendarContract.Events.InterfaceConsts.Dtend, new DateTimeOffset(appointment.ExpireDate.AddHours(1)).ToUnixTimeMilliseconds());
+            calendarIntent.PutExtra(CalendarContract.ExtraEventBeginTime, new DateTimeOffset(appointment.ExpireDate).ToUnixTimeMilliseconds());
 
-            calendarIntent.PutExtra(CalendarContract.ExtraEventEndTime, appointment.ExpireTime.Milliseconds);
+            calendarIntent.PutExtra(CalendarContract.ExtraEventEndTime, new DateTimeOffset(appointment.ExpireDate.AddHours(1)).ToUnixTimeMilliseconds());
             calendarIntent.PutExtra(CalendarContract.Events.InterfaceConsts.EventTimezone, "UTC");
             calendarIntent.PutExtra(CalendarContract.Events.InterfaceConsts.EventEndTimezone, "UTC");
             calendarIntent.SetData(CalendarContract.Events.ContentUri);
