@@ -57,7 +57,15 @@ namespace GallaVik.Droid.Depandencies
         public  Task<Stream> GetMediaStream(string intentType, string title)
         {
             var intent = new Intent();
-            intent.SetType(intentType);
+            if (intentType.Contains(','))
+            {
+                intent.SetType("*/*");
+                intent.PutExtra(Intent.ExtraMimeTypes, intentType.Split(','));
+            }
+            else
+            {
+                intent.SetType(intentType);
+            }
             intent.SetAction(Intent.ActionGetContent);
 
             var main = Microsoft.Maui.ApplicationModel.Platform.CurrentActivity as MainActivity;
