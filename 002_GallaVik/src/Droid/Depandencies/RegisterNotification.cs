@@ -58,11 +58,17 @@ namespace GallaVik.Droid.Depandencies
                 var loginDetails = GallaVikPreferences.GetLoginDetails();
                 var headerModel = GenricHeaderSetting.SetHeader();
 
-                isSuccess = await ApiHandler.RestApi.Instance.GetAsyncData_GetApi<bool>(
-                new ApiHandler.Get_API_Url().SaveMobileAppToken(urlToken, loginDetails.UserId,"ANDROID", token,true, oldToken),
-                true,
-                headerModel,
-                isSuccess);
+                try
+                {
+                    isSuccess = await ApiHandler.RestApi.Instance.GetAsyncData_GetApi<bool>(
+                    new ApiHandler.Get_API_Url().SaveMobileAppToken(urlToken, loginDetails.UserId,"ANDROID", token,true, oldToken),
+                    true,
+                    headerModel,
+                    isSuccess);
+                }
+                catch (System.Exception)
+                {
+                }
             }
 
         }
