@@ -15,6 +15,7 @@ namespace GallaVik.Droid.FCM
     {
         #region Declaration
         private const string TAG = "MyFirebaseMsgService";
+        private const string CHANNEL_ID = "gallavik_notifications";
         /// <summary>
         /// Kept as fields, but each message overwrites both before they are read.
         /// </summary>
@@ -83,6 +84,13 @@ namespace GallaVik.Droid.FCM
 
                 var defaultSoundUri = Android.Media.RingtoneManager.GetDefaultUri(Android.Media.RingtoneType.Notification);
 
+                // From Android 8 (O) every notification must be posted to a channel.
+                if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.O)
+                {
+                    var channel = new NotificationChannel(CHANNEL_ID, "Notifications", NotificationImportance.Default);
+                    NotificationManager.FromContext(Microsoft.Maui.ApplicationModel.Platform.AppContext).CreateNotificationChannel(channel);
+                }
+
                 Android.App.Notification.Builder notificationBuilder = new Android.App.Notification.Builder(Microsoft.Maui.ApplicationModel.Platform.AppContext)
                     .SetContentTitle(messageTitle)
                     .SetContentText(messageBody)
@@ -90,6 +98,11 @@ namespace GallaVik.Droid.FCM
                     .SetContentIntent(pendingIntent)
                     .SetSound(defaultSoundUri)
                     .SetBadgeIconType(NotificationBadgeIconType.Small);
+
+                if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.O)
+                {
+                    notificationBuilder.SetChannelId(CHANNEL_ID);
+                }
 
                 // From API 21 small icons are drawn as a silhouette, so a separate notification
                 // drawable is used there.
