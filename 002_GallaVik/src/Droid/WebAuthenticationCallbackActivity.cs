@@ -11,7 +11,7 @@ namespace GallaVik.Droid
     /// NoHistory keeps the callback screen off the back stack. The data scheme must match the
     /// callback URI passed to the web authenticator.
     /// </summary>
-    [Activity(NoHistory = true, LaunchMode = LaunchMode.SingleTop, Exported = false)]
+    [Activity(NoHistory = true, LaunchMode = LaunchMode.SingleTop, Exported = true)]
     [IntentFilter(
         new[] { Android.Content.Intent.ActionView },
         Categories = new[] { Android.Content.Intent.CategoryDefault, Android.Content.Intent.CategoryBrowsable },
