@@ -64,12 +64,16 @@ namespace GallaVik.Helpers
                                     
                                 }
 
-                                if (isDownloading == false)
+                                if (isDownloading == false && file.Status == DownloadFileStatus.COMPLETED)
                                 {
                                     UserDialogs.Instance.HideHud();
                                    DependencyService.Get<IToast>().ShowToast(AppResource.FileDownloadSuccess + " " + App.FilePath);
                                     DependencyService.Get<IDownloader>().OpenFile(PathFile);
                                   
+                                }
+                                else
+                                {
+                                    UserDialogs.Instance.HideHud();
                                 }
                             }
                             catch (Exception )
