@@ -37,12 +37,14 @@ namespace GallaVik.Helpers
         public ExtendedInfiniteListView()
         {
             this.ItemAppearing += this.InfiniteListView_ItemAppearing;
+            this.ItemTapped += this.InfiniteListView_OnItemTapped;
         }
 
         public ExtendedInfiniteListView(ListViewCachingStrategy cachingStrategy)
             : base(cachingStrategy)
         {
             this.ItemAppearing += this.InfiniteListView_ItemAppearing;
+            this.ItemTapped += this.InfiniteListView_OnItemTapped;
         }
 
         private void InfiniteListView_ItemAppearing(object sender, ItemVisibilityEventArgs e)
