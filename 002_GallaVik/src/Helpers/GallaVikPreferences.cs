@@ -502,11 +502,12 @@ namespace GallaVik.Helpers
             return CrossSettings.Current.GetValueOrDefault("ResidentOrDivisionId", 0);
         }
         /// <summary>
-        /// SetHighScore writes an int under this key, but this reads it back as a string.
+        /// SetHighScore writes an int under this key; it is read as an int and returned as text,
+        /// or empty when unset.
         /// </summary>
         public static string GetHighScore()
         {
-            return CrossSettings.Current.GetValueOrDefault("HighScore", string.Empty);
+            return CrossSettings.Current.Contains("HighScore") ? CrossSettings.Current.GetValueOrDefault("HighScore", 0).ToString() : string.Empty;
         }
 
         public static bool IsVersionSupported()

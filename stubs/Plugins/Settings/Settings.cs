@@ -12,6 +12,7 @@ namespace Plugin.Settings.Abstractions
         bool AddOrUpdateValue(string key, bool value, string fileName = null);
         bool AddOrUpdateValue(string key, int value, string fileName = null);
         void Remove(string key, string fileName = null);
+        bool Contains(string key, string fileName = null);
     }
 }
 
@@ -53,6 +54,11 @@ namespace Plugin.Settings
         public bool AddOrUpdateValue(string key, string value, string fileName = null) => Set(key, value);
         public bool AddOrUpdateValue(string key, bool value, string fileName = null) => Set(key, value.ToString());
         public bool AddOrUpdateValue(string key, int value, string fileName = null) => Set(key, value.ToString());
+
+        public bool Contains(string key, string fileName = null)
+        {
+            lock (this) return Load().ContainsKey(key);
+        }
 
         public void Remove(string key, string fileName = null)
         {
