@@ -44,7 +44,10 @@ namespace GallaVik.Helpers
                     int startIndex = message.IndexOf("<div");
                     // Removes from "<div" through the next '>'. For "<div class=x>hi", the tag is
                     // 13 characters and "hi" remains.
-                    int indexOfDiv = message.IndexOf(">", startIndex) - startIndex + 1;
+                    int endIndex = message.IndexOf(">", startIndex);
+                    if (endIndex < 0)
+                        break;
+                    int indexOfDiv = endIndex - startIndex + 1;
                     message = message.Remove(startIndex, indexOfDiv);
                 }
             }
