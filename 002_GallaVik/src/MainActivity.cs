@@ -148,10 +148,9 @@ public class MainActivity : MauiAppCompatActivity
                                         var matrix = new Android.Graphics.Matrix();
                                         matrix.PostRotate(90);
 
-                                        // Scaled to ScreenWidth by ScreenHeight before rotation,
-                                        // so the result is ScreenHeight wide and ScreenWidth high.
-                                        // For example, 411x797 becomes 797x411.
-                                        var temBitmap = Bitmap.CreateScaledBitmap(Android.Graphics.BitmapFactory.DecodeStream(stream1), App.ScreenWidth, App.ScreenHeight, true);
+                                        // Decoded at full size and rotated, so the width and
+                                        // height of the stored image are swapped.
+                                        var temBitmap = Android.Graphics.BitmapFactory.DecodeStream(stream1);
 
                                         var resizedimage = Bitmap.CreateBitmap(temBitmap, 0, 0,
                                               temBitmap.Width,
@@ -160,6 +159,7 @@ public class MainActivity : MauiAppCompatActivity
                                         // PNG is lossless, so Android ignores the quality argument
                                         // of 0.
                                         resizedimage.Compress(Bitmap.CompressFormat.Png, 0, stream2);
+                                        stream2.Position = 0;
 
                                         App.str.Add(stream2);
                                         streams.Add(stream2);
@@ -172,6 +172,7 @@ public class MainActivity : MauiAppCompatActivity
                                         int len;
                                         while ((len = stream1.Read(buffer, 0, buffer.Length)) > 0)
                                             stream2.Write(buffer, 0, len);
+                                        stream2.Position = 0;
                                         App.str.Add(stream2);
                                         streams.Add(stream2);
                                     }
@@ -246,7 +247,10 @@ public class MainActivity : MauiAppCompatActivity
         }
         catch (Exception ex)
         {
-
+            if (requestCode == PickImageId)
+                PickImageTaskCompletionSource?.TrySetResult(null);
+            if (requestCode == PickMultipleImageId)
+                PickMultipleImageTaskCompletionSource?.TrySetResult(null);
         }
     }
 
@@ -260,7 +264,7 @@ public class MainActivity : MauiAppCompatActivity
         if (Build.VERSION.SdkInt >= BuildVersionCodes.JellyBeanMr1)
         {
             string[] data = { MediaStore.MediaColumns.Data };
-            using (ICursor cursor = ManagedQuery(uri, data, null, null, null))
+            using (ICursor cursor = ContentResolver.Query(uri, data, null, null, null))
             {
                 if (cursor != null && cursor.MoveToFirst())
                 {
