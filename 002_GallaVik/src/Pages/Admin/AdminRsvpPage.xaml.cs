@@ -335,7 +335,7 @@ public partial class AdminRsvpPage : ContentPage
 
         // Checked again because removing the already-RSVPed residents can leave nothing new to
         // send.
-        if (!postCheckinModelList.ParentResidents.Any() && !postCheckinModelList.SharedResidents.Any())
+        if (!postCheckinModelList.ParentResidents.Any() && !postCheckinModelList.SharedResidents.Any(x => x.SharedResidents.Any()))
         {
             await DisplayAlert(Languages.Alert, Languages.SelectResidentToRsvp, Languages.OK);
             return;
@@ -404,6 +404,10 @@ public partial class AdminRsvpPage : ContentPage
     /// </summary>
     private void chkAll_CheckedChanged(object sender, CheckedChangedEventArgs e)
     {
+        if (activityResidentList == null)
+        {
+            return;
+        }
         if (e.Value)
         {
             // Replacing the list drops any earlier individual picks, including the seeded
