@@ -286,12 +286,15 @@ namespace GallaVik.Pages
                 }
                 else
                 {
+                    UserDialogs.Instance.HideHud();
                     await DisplayAlert(AppResource.Alert, response.DisplayMessage, GenericCodes.OkText);
                 }
             }
             catch (Exception)
             {
-                // ignored
+                // The load could not finish, so the user is told before the page is left empty.
+                UserDialogs.Instance.HideHud();
+                await DisplayAlert(AppResource.Alert, AppResource.CannotCheckinNow, GenericCodes.OkText);
             }
             // Also reached after an exception or a failed status, so the loading dialog is always
             // dismissed.
@@ -300,6 +303,11 @@ namespace GallaVik.Pages
 
         async void Button_Clicked(object sender, EventArgs e)
         {
+            if (model == null)
+            {
+                await DisplayAlert(AppResource.Alert, AppResource.CannotCheckinNow, GenericCodes.OkText);
+                return;
+            }
             // A post needs at least one selected resident, unless Cancel or No attendance is
             // checked. Either of those flags alone is enough to submit an empty list.
             if (!AdminCheckinPage.postCheckinModelList.ParentResidents.Any() && !AdminCheckinPage.postCheckinModelList.SharedResidents.Any() && !this.chkCancel.IsChecked && !this.chkNone.IsChecked)
