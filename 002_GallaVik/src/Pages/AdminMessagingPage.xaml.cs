@@ -114,6 +114,7 @@ namespace GallaVik.Pages
 
                 // Reloads when ReloadMessages is sent with a string sender and a string argument.
                 // The argument is ignored.
+                MessagingCenter.Unsubscribe<string, string>("AdminMessagePage", "ReloadMessages");
                 MessagingCenter.Subscribe<string, string>("AdminMessagePage", "ReloadMessages", (sender, arg) =>
                 {
                     ReloadMessages();
@@ -169,6 +170,11 @@ namespace GallaVik.Pages
                 Order = ToolbarItemOrder.Primary
             };
             ToolbarItems.Clear();
+            MessagingCenter.Unsubscribe<string, string>("AdminMessagePage", "ReloadMessages");
+            MessagingCenter.Subscribe<string, string>("AdminMessagePage", "ReloadMessages", (sender, arg) =>
+            {
+                ReloadMessages();
+            });
             listitemDeleted.Clicked += ListitemDeleted_Clicked;
             optionsToolBarItem.Clicked += OptionsToolBarItem_Clicked;
 
@@ -271,6 +277,8 @@ namespace GallaVik.Pages
                     else
                     {
                         Controls.UserDialogs.Maui.UserDialogs.Instance.HideHud();
+                        _objMessagesModel ??= new MessagesModel();
+                        dategrouped ??= new ObservableCollection<Grouping<string, MessageModel>>();
                         await DisplayAlert(AppResource.Alert, response.DisplayMessage, GenericCodes.OkText);
                     }
                 }
