@@ -111,6 +111,19 @@ public partial class CommunitiesSelection
         }
         catch (Exception e)
         {
+            MainThread.BeginInvokeOnMainThread(() => {
+
+                try
+                {
+                    UserDialogs.Instance.HideHud();
+                    UserDialogs.Instance.Alert(AppResource.NetConnectionCheck);
+                }
+                catch
+                {
+
+                }
+
+            });
         }
     }
 
