@@ -162,6 +162,10 @@ public partial class LeftMenu : FlyoutPage
                             HeightRequest = 50
                         };
                     }
+                    else
+                    {
+                        PageNavigator(new Home());
+                    }
                 }
                 else if (GallaVikPreferences.GetIsFamilyUser())
                 {
@@ -176,6 +180,10 @@ public partial class LeftMenu : FlyoutPage
                     // This also replaces the whole application page. For admins who are neither
                     // Sunrise nor family users, it sends them to the admin resident directory.
                     Application.Current.MainPage = new NavigationPage(new ResidentDirectoryMasterPageForAdmin(true));
+                }
+                else
+                {
+                    PageNavigator(new Home());
                 }
             }
             else
