@@ -106,6 +106,13 @@ namespace GallaVik.Pages
                                     }
                                 }
                             }
+
+                            var languages = new List<string>();
+                            languages.Add("English");
+                            languages.Add("French");
+
+                            LanguagePopup = new PopupMenu { ItemsSource = languages };
+                            LanguagePopup.OnItemSelected += LanguagePopup_OnItemSelected;
                         }
                     });
                 }
@@ -162,7 +169,7 @@ namespace GallaVik.Pages
                 {
                     // if login not by biometric and saved login is not same as new login, then disable biometric
                     if (!App.IsLoginByBiometric && GallaVikPreferences.GetBiometricPreference()
-                        && !UserName.Text.ToLower().Equals(GallaVikPreferences.GetUserNamePassword()))
+                        && !string.Equals(UserName.Text?.ToLower(), GallaVikPreferences.GetUserNamePassword()))
                     {
                         if (await Controls.UserDialogs.Maui.UserDialogs.Instance.ConfirmAsync(
                            new Controls.UserDialogs.Maui.ConfirmConfig
@@ -201,11 +208,6 @@ namespace GallaVik.Pages
                             DeviceId = GallaVikPreferences.GetDeviceId()
                         };
                         _objLoginModel = await _restObj.PostApiForLogin<LoginModel>(baseUrl, false, new HeaderModel(), JsonConvert.SerializeObject(loginRequest), _objLoginModel);
-                    }
-
-                    if (GallaVikPreferences.GetBiometricPreference())
-                    {
-                        App.IsLoginByBiometric = true;
                     }
 
                     DashboardData.Clear();
@@ -309,8 +311,13 @@ namespace GallaVik.Pages
                                 GallaVikPreferences.SetPassword(Password.Text.Trim());
                             }
 
+                            if (GallaVikPreferences.GetBiometricPreference())
+                            {
+                                App.IsLoginByBiometric = true;
+                            }
+
                             // set to show expiration warning
-                            if (_objLoginModel.MappedItems.Where(x => x.ShowExpirationWarning).Any())
+                            if (_objLoginModel.MappedItems != null && _objLoginModel.MappedItems.Where(x => x.ShowExpirationWarning).Any())
                             {
                                 App.ShowExpirationWarning = true;
                                 var residents = string.Join(",", _objLoginModel.MappedItems.Where(x => x.ShowExpirationWarning).Select(x => x.ResidentName));
