@@ -158,6 +158,13 @@ public partial class MemorableMoment : ContentPage
         catch (Exception e)
         {
             UserDialogs.Instance.HideHud();
+            if (SmileyImageGridList.Count == 0 && pageIndex == 1 && noRecordLayout != null)
+            {
+                MemorableMomentListView.IsVisible = false;
+                noRecordLayout.IsVisible = true;
+            }
+            _pageIndex--;
+            UserDialogs.Instance.Alert(e.Message, AppResource.Error, AppResource.OK);
         }
     }
 
