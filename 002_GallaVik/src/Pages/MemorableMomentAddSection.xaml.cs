@@ -113,7 +113,7 @@ public partial class MemorableMomentAddSection : ContentPage
             // The whole file is base64 encoded in memory. A long recording gives a string about
             // 4/3 the size of the file, for example 30 MB becomes about 40 MB.
             _mediainBase64List.Add(new FileInput { File = Settings.Convertbase64(video.GetStream()), Extension = ".mp4" });
-            FileExtension.GetExtension();
+            FileExtension.SetFileExtension(".mp4");
             ImageName.Text = "Vid" + Utility.RandomString(6) + ".mp4";
             DependencyService.Get<IToast>().ShowToast(AppResource.VideoSelected);
         }
@@ -154,6 +154,8 @@ public partial class MemorableMomentAddSection : ContentPage
             // orientation.
             Stream photoStream = Utility.IsAndroid() ? photo.GetStream() : photo.GetStreamWithImageRotatedForExternalStorage();
             _mediainBase64List = new List<FileInput>();
+            _postGallaryModel.Extension = null;
+            FileExtension.SetFileExtension(".png");
             // Photos are always sent as ".png" whatever the camera's format. The label prefix,
             // though, follows the shared FileExtension.
             _mediainBase64List.Add(new FileInput { File = Settings.Convertbase64(photoStream), Extension = ".png" });
@@ -188,6 +190,8 @@ public partial class MemorableMomentAddSection : ContentPage
                 if (pickedPhotos.Any())
                 {
                     _mediainBase64List = new List<FileInput>();
+                    _postGallaryModel.Extension = null;
+                    FileExtension.SetFileExtension(".png");
                     foreach (SyroNex.MediaPlugin.MediaFile photo in pickedPhotos)
                     {
                         _mediainBase64List.Add(new FileInput { File = Settings.Convertbase64(photo.GetStream()), Extension = ".png" });
@@ -218,6 +222,8 @@ public partial class MemorableMomentAddSection : ContentPage
                 return;
             }
             _mediainBase64List = new List<FileInput>();
+            _postGallaryModel.Extension = null;
+            FileExtension.SetFileExtension(".png");
             foreach (MediaFile photo in photos)
             {
                 _mediainBase64List.Add(new FileInput { File = Settings.Convertbase64(photo.GetStream()), Extension = ".png" });
