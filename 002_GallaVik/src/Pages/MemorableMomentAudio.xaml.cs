@@ -40,6 +40,7 @@ public partial class MemorableMomentAudio : ContentPage
 	{
 		_baseUrl = GallaVikPreferences.GetBaseUrl() + Helpers.Domain.GetMemorableMoments;
         _loginDetails = GallaVikPreferences.GetLoginDetails();
+        EmptyAudioTapped.Clear();
         _baseUsrl = GallaVikPreferences.GetBaseUrl() + Helpers.Domain.GetMemorableMoments;
         InitializeComponent();
         Title = App.MMTitle;
@@ -242,10 +243,12 @@ public partial class MemorableMomentAudio : ContentPage
     {
 
         // The list is cleared before page 1 is fetched so refreshed rows are not appended after
-        // the old ones. _pageIndex is not reset here, so later load-more calls continue from the
-        // page count reached before the refresh.
+        // the old ones. _pageIndex is reset here, so later load-more calls continue from page 2.
+        EmptyAudioTapped.Clear();
+        ToolbarItems.Clear();
         _itemsList.Clear();
-        LoadItems(1, _count);
+        _pageIndex = 1;
+        LoadMoreAudio();
         // IsRefreshing is cleared straight away because LoadItems is not awaited; the loading
         // dialog stands in for the refresh spinner.
         ListViewAudio.IsRefreshing = false;
