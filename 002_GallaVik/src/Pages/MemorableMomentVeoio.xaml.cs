@@ -166,7 +166,8 @@ public partial class MemorableMomentVedio : ContentPage
 	{
 		// Clears the list before reloading page 1, so items are not added twice.
 		VideoList.Clear();
-		LoadItems(1, _count);
+		_pageIndex = 1;
+		LoadItems(_pageIndex++, _count);
 		// LoadItems is not awaited, so the pull spinner stops at once and the loading overlay
 		// shows progress instead.
 		ListViewVideo.IsRefreshing = false;
