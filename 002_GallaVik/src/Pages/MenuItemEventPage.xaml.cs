@@ -163,7 +163,7 @@ public partial class MenuItemEventPage : ContentPage, INotifyPropertyChanged
         // Clearing the shared list before the reload means that until the request finishes, the
         // list and the search both see no menus. If the request fails or does not report success,
         // the list stays empty.
-        _objNewsletterMenuResponseModel.Menus.Clear();
+        _objNewsletterMenuResponseModel?.Menus?.Clear();
         LoadData();
         // LoadData is async void and is not awaited, so the refresh spinner stops as soon as the
         // request starts, not when it completes.
