@@ -205,8 +205,8 @@ namespace GallaVik.Pages
         private void ListViewNewslatter_Refreshing(object sender, EventArgs e)
         {
             // Clears the same list instance the ListView is bound to, so the old entries vanish at
-            // once; if the list is null the handler throws here and LoadData is not reached.
-            _objNewsletterMenuResponseModel.NewsLetters.Clear();
+            // once; if there is no list yet, nothing is cleared and LoadData still runs.
+            _objNewsletterMenuResponseModel?.NewsLetters?.Clear();
             LoadData();
             // LoadData is async void and is not awaited, so the spinner is stopped as soon as the
             // request starts, not when it finishes.
