@@ -87,8 +87,10 @@ public partial class AllResidentDirectory : ContentPage
 
             }
         }
-        catch
+        catch (Exception ex)
         {
+            UserDialogs.Instance.HideHud();
+            await DisplayAlert(AppResource.Alert, ex.Message, GenericCodes.OkText);
         }
     }
 
