@@ -56,13 +56,13 @@ public partial class EditGroup : PopupPage
     {
         try
         {
-            (Application.Current.MainPage as NavigationPage).PopAsync();
+            Mopups.Services.MopupService.Instance.PopAsync(true);
         }
         catch (Exception ex)
         {
         }
         // Returning true consumes the back press, so the default handling never runs. The
-        // underlying navigation page is popped instead.
+        // popup is closed instead.
         return true;
     }
     protected override void OnAppearing()
