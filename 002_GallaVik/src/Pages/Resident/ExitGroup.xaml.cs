@@ -70,8 +70,7 @@ namespace GallaVik.Pages.Resident
         {
             try
             {
-                var rootPage = (Application.Current.MainPage as NavigationPage);
-                rootPage.PopAsync();
+                _ = MopupService.Instance.PopAsync(true);
             }
             catch (Exception)
             {
@@ -116,8 +115,10 @@ namespace GallaVik.Pages.Resident
                 }
                 #endregion
             }
-            catch
+            catch (Exception ex)
             {
+                UserDialogs.Instance.HideHud();
+                await DisplayAlert(AppResource.Alert, ex.Message, GenericCodes.OkText);
             }
         }
         #region Tap Events
