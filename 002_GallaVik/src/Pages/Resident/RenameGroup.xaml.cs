@@ -88,8 +88,10 @@ public partial class RenameGroup : Mopups.Pages.PopupPage
 
             }
         }
-        catch
+        catch (Exception ex)
         {
+            Controls.UserDialogs.Maui.UserDialogs.Instance.HideHud();
+            await DisplayAlert(AppResource.Alert, ex.Message, GenericCodes.OkText);
         }
     }
 
