@@ -103,6 +103,8 @@ public partial class SelectResidents : PopupPage
         }
         catch (Exception ex)
         {
+            UserDialogs.Instance.HideHud();
+            await DisplayAlert(AppResource.Alert, ex.Message, GenericCodes.OkText);
         }
     }
 
