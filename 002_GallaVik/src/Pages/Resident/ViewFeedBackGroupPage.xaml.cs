@@ -90,7 +90,11 @@ public partial class DeleteGroups : PopupPage
             }
 
         }
-        catch { }
+        catch (Exception ex)
+        {
+            UserDialogs.Instance.HideHud();
+            await DisplayAlert(AppResource.Alert, ex.Message, GenericCodes.OkText);
+        }
 
     }
 
