@@ -1,3 +1,4 @@
+using System.Globalization;
 using Mopups.Services;
 using GallaVik.ApiHandler;
 using GallaVik.Behaviour;
@@ -98,7 +99,7 @@ public partial class RsvpDetailPopup : Mopups.Pages.PopupPage
                 objresvpReqModel = new RsvpRequestModel();
                 var _headerModel = GenricHeaderSetting.SetHeader();
                 objresvpReqModel.ActivityId = upcomingactivity.Id;
-                objresvpReqModel.ActivityDate = upcomingactivity.ActivityDate.ToString("MM/dd/yyyy");
+                objresvpReqModel.ActivityDate = upcomingactivity.ActivityDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
                 objresvpReqModel.ResidentId = LoginDetails.ResidentId;
                 objresvpReqModel.Name = txt_name.Text;
                 // The numeric keyboard does not stop text like "1.5" or an empty-looking value; a
@@ -172,12 +173,13 @@ public partial class RsvpDetailPopup : Mopups.Pages.PopupPage
     }
     /// <summary>
     /// Adds a dash after the third and seventh characters, giving a form like 555-123-4567. It runs
-    /// on every change, so deleting back to length 3 or 7 adds the dash again.
+    /// on every change, but only adds the dash while the text grows, so deleting back past it works.
     /// </summary>
     public void OnTextChanged(object sender, EventArgs e)
     {
         string cleanedNumber = txt_PhoneNumber.Text ?? string.Empty;
-        if (cleanedNumber.Length == 3 || cleanedNumber.Length == 7)
+        bool isGrowing = !(e is TextChangedEventArgs args) || (args.OldTextValue ?? string.Empty).Length < cleanedNumber.Length;
+        if (isGrowing && (cleanedNumber.Length == 3 || cleanedNumber.Length == 7))
         {
             // Changing Text here raises this handler again; the new length is 4 or 8, so it does
             // not loop.
