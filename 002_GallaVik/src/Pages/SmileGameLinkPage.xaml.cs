@@ -96,46 +96,45 @@ public partial class SmileGameLinkPage : ContentPage
                     break;
                 case "crossword":
                     // The server name for this game is "cross", not "crossword". The other cases
-                    // use the lookup result without a null check, so a name missing from the list
-                    // makes the next line throw.
+                    // also show the connection notice when their name is missing from the list.
                     Nickgamebaseurl = ListgamebaseUrl.Where<GameBaseUrlResponce>(x => x.name.ToLower() == "cross").SingleOrDefault<GameBaseUrlResponce>();
-                    PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.SmileCrossWord));
+                    if (Nickgamebaseurl != null) PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.SmileCrossWord)); else DependencyService.Get<IToast>().ShowToast(AppResource.NetConnectionCheck);
 
                     break;
                 case "bubble":
                     Nickgamebaseurl = ListgamebaseUrl.Where<GameBaseUrlResponce>(x => x.name.ToLower() == "bubble").SingleOrDefault<GameBaseUrlResponce>();
-                    PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.SmileBubble));
+                    if (Nickgamebaseurl != null) PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.SmileBubble)); else DependencyService.Get<IToast>().ShowToast(AppResource.NetConnectionCheck);
 
                     break;
                 case "sudoku":
                     Nickgamebaseurl = ListgamebaseUrl.Where<GameBaseUrlResponce>(x => x.name.ToLower() == "sudoku").SingleOrDefault<GameBaseUrlResponce>();
-                    PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.SmileSudoku));
+                    if (Nickgamebaseurl != null) PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.SmileSudoku)); else DependencyService.Get<IToast>().ShowToast(AppResource.NetConnectionCheck);
 
                     break;
                 case "solitaire":
                     Nickgamebaseurl = ListgamebaseUrl.Where<GameBaseUrlResponce>(x => x.name.ToLower() == "solitaire").SingleOrDefault<GameBaseUrlResponce>();
-                    PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.SmileSolitaire));
+                    if (Nickgamebaseurl != null) PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.SmileSolitaire)); else DependencyService.Get<IToast>().ShowToast(AppResource.NetConnectionCheck);
 
                     break;
                 case "balloon":
                     Nickgamebaseurl = ListgamebaseUrl.Where<GameBaseUrlResponce>(x => x.name.ToLower() == "balloon").SingleOrDefault<GameBaseUrlResponce>();
-                    PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.SmileBalloonGame));
+                    if (Nickgamebaseurl != null) PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.SmileBalloonGame)); else DependencyService.Get<IToast>().ShowToast(AppResource.NetConnectionCheck);
 
                     break;
                 case "2048Game":
                     Nickgamebaseurl = ListgamebaseUrl.Where<GameBaseUrlResponce>(x => x.name.ToLower() == "2048").SingleOrDefault<GameBaseUrlResponce>();
-                    PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.Smile2048Game));
+                    if (Nickgamebaseurl != null) PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.Smile2048Game)); else DependencyService.Get<IToast>().ShowToast(AppResource.NetConnectionCheck);
 
                     break;
                 case "tictactoe":
                     Nickgamebaseurl = ListgamebaseUrl.Where<GameBaseUrlResponce>(x => x.name.ToLower() == "tictactoe").SingleOrDefault<GameBaseUrlResponce>();
-                    PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.SmileTictactoeGame));
+                    if (Nickgamebaseurl != null) PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.SmileTictactoeGame)); else DependencyService.Get<IToast>().ShowToast(AppResource.NetConnectionCheck);
 
                     break;
                 case "card":
 
                     Nickgamebaseurl = ListgamebaseUrl.Where<GameBaseUrlResponce>(x => x.name.ToLower() == "card").SingleOrDefault<GameBaseUrlResponce>();
-                    PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.SmileCardGame));
+                    if (Nickgamebaseurl != null) PageNavigator(new SmileGamePage(Nickgamebaseurl.url, AppResource.SmileCardGame)); else DependencyService.Get<IToast>().ShowToast(AppResource.NetConnectionCheck);
                     break;
                 default:
                     break;
