@@ -62,6 +62,8 @@ namespace GallaVik.Pages
             if (Utility.IsInternetConnected())
             {
                 string Url = GallaVikPreferences.GetGameUrl() + PageUrl;
+                try
+                {
                 using (HttpClient client = new HttpClient())
                 {
                     using (HttpResponseMessage response = client.GetAsync(Url).Result)
@@ -82,6 +84,11 @@ namespace GallaVik.Pages
                             return GameView;
                         }
                     }
+                }
+                }
+                catch (Exception)
+                {
+                    return new WebView();
                 }
 
             }
