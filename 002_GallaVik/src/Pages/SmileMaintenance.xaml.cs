@@ -200,9 +200,10 @@ public partial class SmileMaintenance : ContentPage
         }
         catch (Exception ex)
         {
-            // Errors other than a failed status code are rethrown after the finally block hides
-            // the loading overlay.
-            throw;
+            // Errors other than a failed status code are reported in an alert after the loading
+            // overlay is hidden.
+            UserDialogs.Instance.HideHud();
+            await DisplayAlert(AppResource.Alert, ex.Message, Helpers.GenericCodes.OkText);
         }
         finally
         {
