@@ -414,7 +414,7 @@ namespace GallaVik.Pages
                         // The id of the newest message shown is read before the fetch and compared
                         // with the newest id fetched, so the list only scrolls when a new message
                         // arrived. Polls that bring nothing new leave the reader where they are.
-                        int lastId = dategrouped.LastOrDefault().LastOrDefault().MessageId;
+                        int lastId = dategrouped?.LastOrDefault()?.LastOrDefault()?.MessageId ?? 0;
                         _baseUrl = GallaVikPreferences.GetBaseUrl() + Domain.GetMessages;
                         await Task.Yield();
                         _objMessagesModel = await RestApi.Instance.GetWithGenericWrapper<GenericWrapper<MessagesModel>>(new Get_API_Url().GetMessagesUpdated(_baseUrl, staffuserID, module.Id, pagenumber, pagecount), true, objHeaderModel, _objMessagesModel);
@@ -541,7 +541,7 @@ namespace GallaVik.Pages
                     var mediaStorage = CrossMedia.Current;
 
                     // The photo is saved as "test.jpg" at medium size and JPEG quality 70 of 100.
-                    // No extension is recorded for it here.
+                    // Its ".jpg" extension is recorded once a photo is taken.
                     var options = new Plugin.Media.Abstractions.StoreCameraMediaOptions
                     {
                         Directory = "GallaVik",
@@ -555,6 +555,7 @@ namespace GallaVik.Pages
                     if (file != null)
                     {
                         _imageinBase64 = Settings.Convertbase64(file.GetStream());
+                        FileExtension.SetFileExtension(".jpg");
                         DependencyService.Get<IToast>(DependencyFetchTarget.GlobalInstance).ShowToast("Image Selected");
                     }
                     else
@@ -574,6 +575,7 @@ namespace GallaVik.Pages
         }
         public async void PostMessgaes()
         {
+            bool sent = false;
             try
             {
                 DeleteOrSendInProgress = true;
@@ -602,7 +604,7 @@ namespace GallaVik.Pages
                         _objMessagePostResquestModel.FileExtension = FileExtension.GetExtension();
                         _objMessagePostResquestModel.Attachement = _imageinBase64;
                         // When no extension has been recorded, the attachment is sent as ".png".
-                        // The camera path never records one.
+                        // The camera path records ".jpg" for its photos.
                         if (_objMessagePostResquestModel.FileExtension == null)
                         {
                             _objMessagePostResquestModel.FileExtension = ".png";
@@ -621,6 +623,7 @@ namespace GallaVik.Pages
                     _messageEntry.Text = string.Empty;
                     await Task.Yield();
                     _objMessageResponseModel = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<MessageResponseModel>>(_baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(_objMessagePostResquestModel), _objMessageResponseModel);
+                    sent = _objMessageResponseModel.StatusCode == GenericCodes.Success;
                     // Push notifications go out only after a successful post and only when some
                     // token list exists. A list passed in to the page takes precedence over the
                     // resident's own MobileTokens.
@@ -691,9 +694,9 @@ namespace GallaVik.Pages
                 _messageEntry.Text = null;
                 UserDialogs.Instance.HideHud();
                 DeleteOrSendInProgress = false;
-                // Broadcast mode has no conversation to reload, so the page shows the sent toast
-                // and is popped instead.
-                if (MultipleIds != null)
+                // Broadcast mode has no conversation to reload, so after a successful post the page
+                // shows the sent toast and is popped instead.
+                if (MultipleIds != null && sent)
                 {
                     DependencyService.Get<IToast>(DependencyFetchTarget.GlobalInstance).ShowToast(AppResource.MessageSentSuccess);
                     await App.Navigation.PopAsync();
