@@ -42,7 +42,7 @@ internal class SmileVirtualTour : ContentPage
                 switch (title.ToLower())
                 {
                 // These two landmarks ignore the list's coordinates and use fixed ones instead.
-                case "statue of  liberty":
+                case "statue of liberty":
                     lat = "40.6895";
                     lon = "-74.0449";
                     heading = "210";
@@ -79,7 +79,15 @@ internal class SmileVirtualTour : ContentPage
                     pitch = "10";
                     break;
                 }
-                VirtualView = SetVirtualImage(lat, lon, heading, pitch);
+                try
+                {
+                    VirtualView = SetVirtualImage(lat, lon, heading, pitch);
+                }
+                catch (Exception)
+                {
+                    global::Controls.UserDialogs.Maui.UserDialogs.Instance.HideHud();
+                    return;
+                }
                 stackLayout.Children.Add(VirtualView);
                 base.Content = stackLayout;
                 // The loading dialog stays up for a fixed 4 seconds whether or not the web view
