@@ -199,6 +199,7 @@ namespace GallaVik.Pages.Sunrise
                         var fileName = md.Attachments[j].Attachment;
                         var PathValue = DomainUrl.Attachment() + md.Attachments[j].Attachment;
                         _extension = Path.GetExtension(PathValue);
+                        _isImage = false;
 
                         // The match is by substring and is case-sensitive, so only the listed
                         // spellings count; ".Png" is not treated as an image.
@@ -210,9 +211,8 @@ namespace GallaVik.Pages.Sunrise
                             }
                         }
 
-                        // _isImage is a field and is not cleared inside the loop. Once any
-                        // attachment matches, it stays true for the rest of the loop and for the
-                        // layout decision below.
+                        // _isImage is a field and is cleared at the start of each pass, so it
+                        // reflects only the current attachment.
                         if (_isImage == true)
                         {
 
@@ -276,8 +276,9 @@ namespace GallaVik.Pages.Sunrise
                                 HeightRequest = 50
                             };
                             // ext is a field, so after the loop it holds the extension of the last
-                            // non-image attachment. The layout below picks a single icon from it.
+                            // non-image attachment. Each attachment's icon is added to the list.
                             ext = Path.GetExtension(PathFile);
+                            Attachment_Image_List.Add(ext == ".mp4" ? VideoImage : PdfImage);
                             var tapLabelFile = new TapGestureRecognizer();
                             tapLabelFile.Tapped += (s, e) =>
                             {
@@ -323,11 +324,11 @@ namespace GallaVik.Pages.Sunrise
                         }
                     );
 
-                    // When the images flag is false, only one icon is added whatever the
-                    // attachment count: the video icon for ".mp4", otherwise the document icon.
+                    // Every attachment's image or icon is added from the list: the video icon
+                    // for ".mp4", otherwise the document icon.
                     if (md.Attachments.Count > 0)
                     {
-                        if (_isImage == true)
+                        if (Attachment_Image_List.Count > 0)
                         {
                             foreach (var Attachment_Image_One in Attachment_Image_List)
                             {
@@ -371,7 +372,7 @@ namespace GallaVik.Pages.Sunrise
                     );
                     if (md.Attachments.Count > 0)
                     {
-                        if (_isImage == true)
+                        if (Attachment_Image_List.Count > 0)
                         {
                             foreach (var Attachment_Image_One in Attachment_Image_List)
                             {
@@ -452,9 +453,10 @@ namespace GallaVik.Pages.Sunrise
                         }
                     }
                 };
-                // A new subscription is added on every rebinding. A "ResetColor" message sent with
-                // the "StaffMessagePage" sender clears this row's highlight.
-                MessagingCenter.Subscribe<string, string>("StaffMessagePage", "ResetColor", (sender, arg) =>
+                // The previous subscription is replaced on every rebinding. A "ResetColor" message
+                // sent with a string sender clears this row's highlight.
+                MessagingCenter.Unsubscribe<string, string>(this, "ResetColor");
+                MessagingCenter.Subscribe<string, string>(this, "ResetColor", (sender, arg) =>
                 {
                     stacklayoutMessageView.BackgroundColor = Colors.White;
                 });
@@ -490,6 +492,8 @@ namespace GallaVik.Pages.Sunrise
                 {
                     MainThread.BeginInvokeOnMainThread(async () =>
                     {
+                        try
+                        {
                         var PathFile = Path.Combine(App.FilePath, Path.GetFileName(filePath));
                         // The path delegate is set on the shared download manager and replaced on
                         // every call. It saves into App.FilePath under the URL's file name, e.g.
@@ -513,11 +517,16 @@ namespace GallaVik.Pages.Sunrise
                             isDownloading = IsDownloading(file);
                         }
                         UserDialogs.Instance.HideHud();
-                        // The loop only exits once isDownloading is false, so the toast appears
-                        // for completed, canceled and failed downloads alike.
-                        if (!isDownloading)
+                        // The loop only exits once isDownloading is false; the toast appears only
+                        // for a completed download.
+                        if (!isDownloading && file.Status == DownloadFileStatus.COMPLETED)
                         {
                             DependencyService.Get<IToast>().ShowToast(AppResource.FileDownloaded);
+                        }
+                        }
+                        catch (Exception)
+                        {
+                            UserDialogs.Instance.HideHud();
                         }
 
                     });
