@@ -30,7 +30,7 @@ public partial class ResidentRSVPPopup : Mopups.Pages.PopupPage
             var obj = new ResidentRsvpRequestModel
             {
                 ActivityId = upcomingactivity.Id,
-                ActivityDate = upcomingactivity.ActivityDate.ToString("MM/dd/yyyy"),
+                ActivityDate = upcomingactivity.ActivityDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture),
                 ResidentId = GallaVikPreferences.GetLoginDetails().ResidentId,
                 UserId = headers.UserId,
                 IsAttendingActivity = true
