@@ -467,7 +467,7 @@ public partial class SunriseGroupMessagePage : ContentPage, INotifyPropertyChang
             {
                 var media = CrossMedia.Current;
                 // Photos are medium size at quality 70 with metadata stripped. The extension is
-                // not changed here.
+                // set to ".jpg" here.
                 var file = await media.TakePhotoAsync(new StoreCameraMediaOptions
                 {
                     Directory = "GallaVik",
@@ -479,6 +479,7 @@ public partial class SunriseGroupMessagePage : ContentPage, INotifyPropertyChang
                 if (file != null)
                 {
                     _imageinBase64 = Settings.Convertbase64(file.GetStream());
+                    FileExtension.SetFileExtension(".jpg");
                     DependencyService.Get<IToast>().ShowToast(AppResource.ImageSelected);
                 }
                 else
