@@ -5,6 +5,7 @@ using GallaVik.CustomeRenders;
 using GallaVik.Helpers;
 using GallaVik.Model;
 using GallaVik.ResponseModel;
+using System.Globalization;
 
 namespace GallaVik.Pages
 {
@@ -100,8 +101,9 @@ namespace GallaVik.Pages
                     objresvpReqModel.ActivityId = upcomingactivity.Id;
                     // Uses the same "MM/dd/yyyy" format as the lookup in GetUserExit, so both
                     // calls name the same date. For example, 7 March 2025 gives "03/07/2025". In
-                    // .NET a "/" in a format string is the current culture's date separator.
-                    objresvpReqModel.ActivityDate = upcomingactivity.ActivityDate.ToString("MM/dd/yyyy");
+                    // .NET a "/" in a format string is the culture's date separator, so the
+                    // invariant culture is used to keep it a "/".
+                    objresvpReqModel.ActivityDate = upcomingactivity.ActivityDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
                     objresvpReqModel.ResidentId = LoginDetails.ResidentId;
                     objresvpReqModel.Name = txt_name.Text;
                     // Text that is not a whole number throws here and goes to the catch, so no
@@ -147,7 +149,8 @@ namespace GallaVik.Pages
             }
             catch (Exception exp)
             {
-
+                progressBar.IsVisible = false;
+                await DisplayAlert(AppResource.Alert, AppResource.GenericError, GenericCodes.OkText);
             }
         }
 
@@ -204,9 +207,13 @@ namespace GallaVik.Pages
         {
             string phonenumber = txt_PhoneNumber.Text;
 
-            // Adds a dash after the third and the seventh character, so "555" becomes "555-" and
+            // When the text grows, adds a dash after the third and the seventh character, so "555" becomes "555-" and
             // "555-123" becomes "555-123-". Setting Text raises TextChanged again, but the length
             // is then 4 or 8, so no further dash is added.
+            if (e is TextChangedEventArgs args && (args.OldTextValue?.Length ?? 0) >= (phonenumber?.Length ?? 0))
+            {
+                return;
+            }
             if (phonenumber.Length == 3)
             {
                 txt_PhoneNumber.Text = txt_PhoneNumber.Text + "-";
