@@ -288,6 +288,8 @@ public partial class UserProfile : ContentPage
         }
         catch (Exception)
         {
+            UserDialogs.Instance.HideHud();
+            DependencyService.Get<IToast>().ShowToast(AppResource.NetConnectionCheck);
         }
     }
 
