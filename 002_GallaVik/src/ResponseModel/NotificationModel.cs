@@ -31,13 +31,13 @@ namespace GallaVik.ResponseModel
             {
                 // role is read only when isResident is true. It is compared case-sensitively:
                 // "resident", then "group", and anything else gets the community text.
-                if (role.Equals("resident"))
+                if (string.Equals(role, "resident"))
                 {
                     Message = region.Equals("en-US") ?
                         $"You have a Smile message from a resident" :
                         $"You have a Smile message from a resident | Vous avez un message Smile d'un habitant";
                 }
-                else if (role.Equals("group"))
+                else if (string.Equals(role, "group"))
                 {
                     Message = region.Equals("en-US") ?
                         $"You have a Smile group message" :
