@@ -24,7 +24,7 @@ public partial class AdminMemorableMomentsMenuViewCell : ViewCell
         var res=Convert.ToInt32((args as TappedEventArgs).Parameter.ToString());        
         Pages.AdminMemorableMomentsMenu.SelectedResidentId = res;
         View.BackgroundColor = Color.FromArgb(Constant.BaseColor);
-        if (Pages.AdminMemorableMomentsMenu.oldItem != null)
+        if (Pages.AdminMemorableMomentsMenu.oldItem != null && Pages.AdminMemorableMomentsMenu.oldItem != View)
         {
             Pages.AdminMemorableMomentsMenu.oldItem.BackgroundColor = Colors.White;
         }

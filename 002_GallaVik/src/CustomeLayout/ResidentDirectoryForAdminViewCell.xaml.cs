@@ -39,7 +39,7 @@ public partial class ResidentDirectoryForAdminViewCell : ViewCell
             }
             ResidentByCommunication res = (ResidentByCommunication)BindingContext;
             View.BackgroundColor = Microsoft.Maui.Graphics.Color.FromArgb(Constant.BaseColor);
-            if (ResidentDirectoryMasterPageForAdmin.oldItem != null)
+            if (ResidentDirectoryMasterPageForAdmin.oldItem != null && ResidentDirectoryMasterPageForAdmin.oldItem != View)
             {
                 ResidentDirectoryMasterPageForAdmin.oldItem.BackgroundColor = Microsoft.Maui.Graphics.Colors.White;
             }

@@ -44,7 +44,7 @@ namespace GallaVik.CustomeLayout
                 View.BackgroundColor = Color.FromArgb(Constant.BaseColor);
                 // Only one row stays highlighted: the previous row goes back to white before this
                 // one becomes oldItem.
-                if (SunriseAdminFamilyMessageMasterPage.oldItem != null)
+                if (SunriseAdminFamilyMessageMasterPage.oldItem != null && SunriseAdminFamilyMessageMasterPage.oldItem != View)
                     SunriseAdminFamilyMessageMasterPage.oldItem.BackgroundColor = Colors.White;
 
                 SunriseAdminFamilyMessageMasterPage.oldItem = View;

@@ -44,7 +44,7 @@ public partial class SunriseResidentDirectoryForAdminViewCell : ViewCell
             }
             ResidentByCommunication selectedOption = BindingContext as ResidentByCommunication;
             View.BackgroundColor = Color.FromArgb(Constant.BaseColor);
-            if (Pages.Sunrise.SunriseAdminResidentMessageMasterPage.oldItem != null)
+            if (Pages.Sunrise.SunriseAdminResidentMessageMasterPage.oldItem != null && Pages.Sunrise.SunriseAdminResidentMessageMasterPage.oldItem != View)
             {
                 Pages.Sunrise.SunriseAdminResidentMessageMasterPage.oldItem.BackgroundColor = Colors.White;
             }

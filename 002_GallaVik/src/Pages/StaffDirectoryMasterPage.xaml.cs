@@ -187,7 +187,7 @@ public partial class StaffDirectoryMasterPage : FlyoutPage
             // Highlights the tapped row and resets the previous one, keeping exactly one
             // highlighted row while rows are not recycled.
             layout.BackgroundColor = Color.FromArgb(Helpers.Constant.BaseColor);
-            if (oldItem != null)
+            if (oldItem != null && oldItem != layout)
             {
                 oldItem.BackgroundColor = Colors.White;
             }
