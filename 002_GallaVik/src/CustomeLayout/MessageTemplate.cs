@@ -409,7 +409,8 @@ namespace GallaVik.CustomeLayout
                     }
                 };
                 // To deselect the message when deleted from long press selection
-                MessagingCenter.Subscribe<string, string>("MessagePage", "ResetColor", (sender, arg) =>
+                MessagingCenter.Unsubscribe<string, string>(this, "ResetColor");
+                MessagingCenter.Subscribe<string, string>(this, "ResetColor", (sender, arg) =>
                 {
                     stacklayoutMessageView.BackgroundColor = Colors.White;
                 });
