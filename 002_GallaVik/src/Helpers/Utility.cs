@@ -62,7 +62,10 @@ namespace GallaVik.Helpers
                 while (message.Contains("<span"))
                 {
                     int startIndex = message.IndexOf("<span");
-                    int indexOfDiv = message.IndexOf(">", startIndex) - startIndex + 1;
+                    int endIndex = message.IndexOf(">", startIndex);
+                    if (endIndex < 0)
+                        break;
+                    int indexOfDiv = endIndex - startIndex + 1;
                     message = message.Remove(startIndex, indexOfDiv);
                 }
             }
@@ -73,7 +76,10 @@ namespace GallaVik.Helpers
                 while (message.Contains("<a"))
                 {
                     int startIndex = message.IndexOf("<a");
-                    int indexOfDiv = message.IndexOf(">", startIndex) - startIndex + 1;
+                    int endIndex = message.IndexOf(">", startIndex);
+                    if (endIndex < 0)
+                        break;
+                    int indexOfDiv = endIndex - startIndex + 1;
                     message = message.Remove(startIndex, indexOfDiv);
                 }
             }
@@ -87,7 +93,10 @@ namespace GallaVik.Helpers
                 while (message.Contains("<p"))
                 {
                     int startIndex = message.IndexOf("<p");
-                    int indexOfDiv = message.IndexOf(">", startIndex) - startIndex + 1;
+                    int endIndex = message.IndexOf(">", startIndex);
+                    if (endIndex < 0)
+                        break;
+                    int indexOfDiv = endIndex - startIndex + 1;
                     message = message.Remove(startIndex, indexOfDiv);
                 }
             }
@@ -101,7 +110,10 @@ namespace GallaVik.Helpers
                 while (message.Contains("<b"))
                 {
                     int startIndex = message.IndexOf("<b");
-                    int indexOfDiv = message.IndexOf(">", startIndex) - startIndex + 1;
+                    int endIndex = message.IndexOf(">", startIndex);
+                    if (endIndex < 0)
+                        break;
+                    int indexOfDiv = endIndex - startIndex + 1;
                     message = message.Remove(startIndex, indexOfDiv);
                 }
             }
@@ -110,7 +122,10 @@ namespace GallaVik.Helpers
                 while (message.Contains("<img"))
                 {
                     int startIndex = message.IndexOf("<img");
-                    int indexOfDiv = message.IndexOf(">", startIndex) - startIndex + 1;
+                    int endIndex = message.IndexOf(">", startIndex);
+                    if (endIndex < 0)
+                        break;
+                    int indexOfDiv = endIndex - startIndex + 1;
                     message = message.Remove(startIndex, indexOfDiv);
                 }
             }
@@ -122,7 +137,10 @@ namespace GallaVik.Helpers
                 while (message.Contains("<font"))
                 {
                     int startIndex = message.IndexOf("<font");
-                    int indexOfDiv = message.IndexOf(">", startIndex) - startIndex + 1;
+                    int endIndex = message.IndexOf(">", startIndex);
+                    if (endIndex < 0)
+                        break;
+                    int indexOfDiv = endIndex - startIndex + 1;
                     message = message.Remove(startIndex, indexOfDiv);
                 }
             }
