@@ -41,7 +41,7 @@ public partial class RenameGroup : Mopups.Pages.PopupPage
     {
         try
         {
-            (Application.Current.MainPage as NavigationPage).PopAsync();
+            Mopups.Services.MopupService.Instance.PopAsync(true);
         }
         catch (Exception ex)
         {

@@ -46,8 +46,7 @@ public partial class SelectResidents : PopupPage
     {
         try
         {
-            var navPage = (Microsoft.Maui.Controls.Application.Current.MainPage as NavigationPage);
-            navPage.PopAsync();
+            Mopups.Services.MopupService.Instance.PopAsync(true);
             // Returning true marks the back press as handled on both paths.
             return true;
         }

@@ -40,7 +40,7 @@ public partial class DeleteGroups : PopupPage
     {
         try
         {
-            (Application.Current.MainPage as NavigationPage).PopAsync();
+            Mopups.Services.MopupService.Instance.PopAsync(true);
         }
         catch (Exception)
         {
