@@ -114,6 +114,7 @@ public partial class MemorableMomentAddSection : ContentPage
             // 4/3 the size of the file, for example 30 MB becomes about 40 MB.
             _mediainBase64List.Add(new FileInput { File = Settings.Convertbase64(video.GetStream()), Extension = ".mp4" });
             FileExtension.SetFileExtension(".mp4");
+            _postGallaryModel.Extension = null;
             ImageName.Text = "Vid" + Utility.RandomString(6) + ".mp4";
             DependencyService.Get<IToast>().ShowToast(AppResource.VideoSelected);
         }
@@ -251,6 +252,7 @@ public partial class MemorableMomentAddSection : ContentPage
                 // stored decides both the FileInput extension and the label prefix.
                 string extension = FileExtension.GetExtension();
                 _mediainBase64List = new List<FileInput>();
+                _postGallaryModel.Extension = null;
                 _mediainBase64List.Add(new FileInput { File = Settings.Convertbase64(mediaStream), Extension = extension });
                 if (extension != ".mp4")
                 {
@@ -291,6 +293,7 @@ public partial class MemorableMomentAddSection : ContentPage
             // The shared extension is set to ".mp4" so PostGallary on Android sends the video with
             // the right type.
             FileExtension.SetFileExtension(".mp4");
+            _postGallaryModel.Extension = null;
             ImageName.Text = "Vid" + Utility.RandomString(6) + ".mp4";
             DependencyService.Get<IToast>().ShowToast(AppResource.VideoSelected);
         }
