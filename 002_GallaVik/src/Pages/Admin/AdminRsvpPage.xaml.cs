@@ -284,6 +284,7 @@ public partial class AdminRsvpPage : ContentPage
             }
             else
             {
+                UserDialogs.Instance.HideHud();
                 await DisplayAlert(Languages.Alert, response.DisplayMessage, GenericCodes.OkText);
             }
         }
