@@ -113,6 +113,16 @@ namespace GallaVik.Tests
         }
 
         [Fact]
+        public void Rsvp_for_all_leaves_out_a_resident_unticked_afterwards()
+        {
+            using var server = SmileServerHost.Start();
+            using var admin = LogIn(server.BaseAddress(), Steps.Sunrise, "admin@sunriseoaks.example", "Admin#2024").Run("menu", "tap Calendar");
+            admin.Run("tap " + Ref(admin, "Morning Stretch", "RSVP"), "toggle chkAll");
+            admin.Run("toggle " + Ref(admin, "Frank Moreau", "chkUser"), "tap btnRsvp");
+            Assert.Contains("RSVP saved for 2 resident(s)", admin.Dialog);
+        }
+
+        [Fact]
         public void Rsvp_needs_a_resident_not_already_rsvped()
         {
             using var server = SmileServerHost.Start();

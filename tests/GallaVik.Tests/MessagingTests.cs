@@ -148,6 +148,9 @@ namespace GallaVik.Tests
             phone.Run("tap Manage Groups", "Rename", "tap Garden Club", "type grpName Garden Friends", "tap Rename", "OK");
             Assert.Contains("Garden Friends", phone.Render());
             Assert.DoesNotContain("Garden Club", phone.Render());
+            var groups = phone.Current;
+            phone.Run("tap Manage Groups", "Rename", "back");      // back closes the popup, and only it
+            Assert.Same(groups, phone.Current);
 
             // Members: one other resident is too few, two are kept.
             phone.Run("tap Manage Groups", "Edit Residents", "tap Garden Friends").Tick("Irene Dubois").Run("tap Update Profile");

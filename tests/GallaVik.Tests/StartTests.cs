@@ -19,20 +19,37 @@ namespace GallaVik.Tests
             Assert.Contains(Steps.Maple, screen);
         }
 
-        [Fact]
-        public void An_unsupported_version_asks_for_the_update_then_closes()
+        // A server whose version list is edited by `edit`.
+        static IDisposable ServerWith(Action<JsonArray> edit, out string url)
         {
             var seed = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".json");
             var json = JsonNode.Parse(File.ReadAllText(SmileServer.Store.DefaultSeedPath));
-            json["AppVersions"][0]["Version"] = new JsonArray("1.1.0", "1.2.0");
+            edit(json["AppVersions"].AsArray());
             File.WriteAllText(seed, json.ToJsonString());
-            using var server = SmileServer.SmileServerHost.Start(seedPath: seed);
-            using var phone = Steps.Fresh(SmileServer.SmileServerHost.BaseAddress(server));
+            var server = SmileServer.SmileServerHost.Start(seedPath: seed);
+            url = SmileServer.SmileServerHost.BaseAddress(server);
+            return server;
+        }
+
+        [Fact]
+        public void An_unsupported_version_asks_for_the_update_then_closes()
+        {
+            using var server = ServerWith(versions => versions[0]["Version"] = new JsonArray("1.1.0", "1.2.0"), out var url);
+            using var phone = Steps.Fresh(url);
             Assert.Contains("Please update to the latest version", phone.Dialog);
             Assert.False(phone.Closed);
             phone.Run("Yes");
             Assert.Contains(Phone.Events, e => e.Contains("play.google.com"));
             Assert.True(phone.Closed);
+        }
+
+        [Fact]
+        public void A_version_list_with_only_the_test_entry_still_starts()
+        {
+            using var server = ServerWith(versions => { versions.RemoveAt(0); versions[0]["Version"] = new JsonArray("1.0.0"); }, out var url);
+            using var phone = Steps.Fresh(url);
+            Assert.IsType<CommunitiesSelection>(phone.Current);
+            Assert.True(Helpers.GallaVikPreferences.IsVersionSupported());
         }
 
         [Fact]
