@@ -9,7 +9,7 @@ namespace SmileServer.Endpoints
         {
             var authed = app.SmileApiAuthed();
 
-            // #62 divisionId is a division; a resident id (sent by some non-admin paths) means that resident's division;
+            // divisionId is a division; a resident id (sent by some non-admin paths) means that resident's division;
             // 0 means every division of the caller's community.
             authed.MapGet("GetResidentDirectory", (HttpContext ctx, Store store) =>
             {
@@ -42,7 +42,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #61 StaffUserResponse {AdminUsers, StaffUsers}, both lists always present; the caller is left out
+            // StaffUserResponse {AdminUsers, StaffUsers}, both lists always present; the caller is left out
             // (the app opens a chat with the first entry, and nobody can message themselves).
             authed.MapGet("GetUsersDirectory", (HttpContext ctx, Store store) =>
             {

@@ -31,7 +31,7 @@ namespace SmileServer.Endpoints
         {
             var authed = app.SmileApiAuthed();
 
-            // #51 the groups the caller's resident belongs to (owner-relative fields).
+            // The groups the caller's resident belongs to (owner-relative fields).
             authed.MapGet("GetResidentUserGroups", (HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();
@@ -54,7 +54,7 @@ namespace SmileServer.Endpoints
                         }).ToList());
             });
 
-            // #52 create: the caller's resident becomes owner and member; at least 2 others.
+            // Create: the caller's resident becomes owner and member; at least 2 others.
             authed.MapPost("AddResidentUserGroup", (GroupPost body, HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();
@@ -74,7 +74,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #53 replace the members (the owner stays).
+            // Replace the members (the owner stays).
             authed.MapPost("UpdateResidentUserGroupResidents", (GroupPost body, HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();
@@ -92,7 +92,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #54 rename (SmileApi//Smile/UpdateResidentUserGroup?groupId=&name=, name not encoded).
+            // Rename (SmileApi//Smile/UpdateResidentUserGroup?groupId=&name=, name not encoded).
             authed.MapGet("UpdateResidentUserGroup", (HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();
@@ -107,7 +107,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #55 delete groups (groupId=1,2) with their messages; owners only.
+            // Delete groups (groupId=1,2) with their messages; owners only.
             authed.MapGet("RemoveResidentUserGroup", (HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();
@@ -123,7 +123,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #56 leave; an owner hands the group to ownerId (a member's resident id). The last member leaving removes it.
+            // Leave; an owner hands the group to ownerId (a member's resident id). The last member leaving removes it.
             authed.MapGet("ExitGroup", (HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();
@@ -149,7 +149,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #57 GroupMessageResponse {Messages, BaseUrl}; members only. Newest `pagecount` of page `pageNumber`, oldest first.
+            // GroupMessageResponse {Messages, BaseUrl}; members only. Newest `pagecount` of page `pageNumber`, oldest first.
             authed.MapGet("GetGroupMessagesUpdated", (HttpContext ctx, Store store) =>
             {
                 var req = ctx.Request;
@@ -186,7 +186,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #58 send (SmileApi//Smile/SendGroupMessage); the sender is the caller's resident.
+            // Send (SmileApi//Smile/SendGroupMessage); the sender is the caller's resident.
             authed.MapPost("SendGroupMessage", (GroupMessagePost body, HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();
@@ -219,7 +219,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #59 body: a bare array of message ids; only the sender may delete (IsValid false otherwise, nothing removed).
+            // Body: a bare array of message ids; only the sender may delete (IsValid false otherwise, nothing removed).
             authed.MapPost("DeleteGroupMessage", (List<int> ids, HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();
@@ -232,7 +232,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #60 MarkasReadForGroupMessages?userId=&groupId= (trailing space trimmed by the server).
+            // MarkasReadForGroupMessages?userId=&groupId= (trailing space trimmed by the server).
             authed.MapGet("MarkasReadForGroupMessages", (HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();

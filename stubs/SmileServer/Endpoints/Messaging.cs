@@ -50,7 +50,7 @@ namespace SmileServer.Endpoints
         {
             var authed = app.SmileApiAuthed();
 
-            // #32 non-Sunrise family: a bare MessagesModel (not wrapped).
+            // Non-Sunrise family: a bare MessagesModel (not wrapped).
             authed.MapGet("GetMessages", (HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();
@@ -63,7 +63,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #33/#34: the thread of residentId (F2C/R2C) or with residentId (R2R); Sunrise and non-Sunrise forms.
+            // The thread of residentId (F2C/R2C) or with residentId (R2R); Sunrise and non-Sunrise forms.
             foreach (var route in new[] { "GetMessagesUpdated_V2", "GetMessagesUpdated", "GetMessagesForStaffUpdated" })
                 authed.MapGet(route, (HttpContext ctx, Store store) =>
                 {
@@ -79,7 +79,7 @@ namespace SmileServer.Endpoints
                     }
                 });
 
-            // #35 non-Sunrise admin: F2C thread of the resident, flat Result.Messages.
+            // Non-Sunrise admin: F2C thread of the resident, flat Result.Messages.
             authed.MapGet("GetMessagesForAdmin", (HttpContext ctx, Store store) =>
             {
                 var req = ctx.Request;
@@ -93,16 +93,16 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #36 SaveMessageUpdated (non-Sunrise family), #37/#38 SendMessageUpdated (also reached as SmileApi//Smile/...);
-            // #40 SaveMessageForOthers (non-Sunrise admin and staff) and #39 SendMessageFromStaff (Sunrise staff):
-            // a staff member's message waits for an admin's approval (#42) before the family/resident sees it.
+            // SaveMessageUpdated (non-Sunrise family), SendMessageUpdated (also reached as SmileApi//Smile/...);
+            // SaveMessageForOthers (non-Sunrise admin and staff) and SendMessageFromStaff (Sunrise staff):
+            // a staff member's message waits for an admin's approval before the family/resident sees it.
             foreach (var route in new[] { "SaveMessageUpdated", "SendMessageUpdated" })
                 authed.MapPost(route, (MessagePost body, HttpContext ctx, Store store) => Send(ctx, store, body, approved: true));
             foreach (var route in new[] { "SaveMessageForOthers", "SendMessageFromStaff" })
                 authed.MapPost(route, (MessagePost body, HttpContext ctx, Store store) =>
                     Send(ctx, store, body, approved: !ctx.Caller().IsStaff));
 
-            // #41 edit: admins, or the sender.
+            // Edit: admins, or the sender.
             authed.MapPost("UpdateMessage", (EditRequest body, HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();
@@ -117,7 +117,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #42 approve (admins only); ModuleKey is always "F2C" from the app, so it is not used.
+            // Approve (admins only); ModuleKey is always "F2C" from the app, so it is not used.
             authed.MapPost("ApproveMessage", (ApproveRequest body, HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();
@@ -132,7 +132,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #43 admin/staff delete for everyone: body DeleteMessagesRequest (ids, enterprise ids, division id);
+            // Admin/staff delete for everyone: body DeleteMessagesRequest (ids, enterprise ids, division id);
             // an enterprise id removes every copy of that broadcast. Staff may only delete their own.
             authed.MapPost("DeleteMessage", (JsonElement body, HttpContext ctx, Store store) =>
             {
@@ -155,7 +155,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #44 delete from the user's own view (for everyone when the user sent it). Replies exactly true/false.
+            // Delete from the user's own view (for everyone when the user sent it). Replies exactly true/false.
             authed.MapGet("DeleteMessageForFamilyUser", (HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();
@@ -172,7 +172,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #45 family (Sunrise and not): the F2C thread of the resident is read.
+            // Family (Sunrise and not): the F2C thread of the resident is read.
             authed.MapGet("MarkAllUnreadMessageReadForByFamilyUser", (HttpContext ctx, Store store) =>
             {
                 var me = ctx.Caller();
@@ -184,7 +184,7 @@ namespace SmileServer.Endpoints
                 }
             });
 
-            // #46 R2R thread with toResidentId; #47 F2C/R2C thread of residentId; #48 non-Sunrise admin, F2C.
+            // R2R thread with toResidentId; F2C/R2C thread of residentId; non-Sunrise admin, F2C.
             authed.MapGet("MarkasReadByR2R", (HttpContext ctx, Store store) =>
                 MarkRead(ctx, store, R2R, ctx.Request.QInt("toResidentId")));
             authed.MapGet("MarkasReadByR2C", (HttpContext ctx, Store store) =>
@@ -192,10 +192,10 @@ namespace SmileServer.Endpoints
             authed.MapGet("MarkAllUnreadMessageReadForAdmin", (HttpContext ctx, Store store) =>
                 MarkRead(ctx, store, F2C, ctx.Request.QInt("residentId")));
 
-            // #63 non-Sunrise admin: residents of the division with F2C unread and pending counts.
+            // Non-Sunrise admin: residents of the division with F2C unread and pending counts.
             authed.MapGet("GetResidentsByCommunitcation", (HttpContext ctx, Store store) =>
                 ResidentList(ctx, store, F2C, requireResidentUser: false));
-            // #64 Sunrise "Resident Chat": residents with a resident user, R2C counts (moduleKey=2).
+            // Sunrise "Resident Chat": residents with a resident user, R2C counts (moduleKey=2).
             authed.MapGet("GetResidentsByCommunicationUpdated", (HttpContext ctx, Store store) =>
                 ResidentList(ctx, store, ctx.Request.QInt("moduleKey", R2C), requireResidentUser: true));
             // SunriseAdminResidentsForMessaging (Sunrise "Family Chat", moduleId=1): the same by moduleId.
@@ -205,7 +205,7 @@ namespace SmileServer.Endpoints
                 return ResidentList(ctx, store, moduleId, requireResidentUser: moduleId == R2C);
             });
 
-            // #49/#50 the notify host (absolute URLs, reached at this server's root): the request is recorded.
+            // The notify host (absolute URLs, reached at this server's root): the request is recorded.
             foreach (var platform in new[] { "IOS", "ANDROID" })
                 app.MapPost("api/smile/SendBulkNotificationTo" + platform, (NotificationRequest body, HttpContext ctx, Store store) =>
                 {
