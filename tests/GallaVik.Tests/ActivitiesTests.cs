@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GallaVik.Tests
 {
-    // J17-J21, J24, J25: upcoming and attended activities, activity detail, RSVP, calendars, MBS report.
+    // Upcoming and attended activities, activity detail, RSVP, calendars, MBS report.
     public class ActivitiesTests
     {
         static Phone Open(string community, string user, string password, string menuItem, string server = null) =>

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace GallaVik.Tests
 {
-    // J28-J33: admin messaging (both kinds of site), moderation, the staff and resident directories.
+    // Admin messaging (both kinds of site), moderation, the staff and resident directories.
     // Several people take part, so the server outlives their phones (one phone at a time).
     public class AdminMessagingTests
     {
@@ -28,7 +28,7 @@ namespace GallaVik.Tests
             phone.Render().Split('\n').Select(l => l.Trim()).First(l => l.Contains("editor: \"\"  (Type Message)")).Split(']')[0].TrimStart('[');
 
         [Fact]
-        public void J28_maple_admin_reads_a_family_message_answers_it_and_writes_to_all_ticked_residents()
+        public void Maple_admin_reads_a_family_message_answers_it_and_writes_to_all_ticked_residents()
         {
             using var server = SmileServerHost.Start();
             Send(Open(On(server, Steps.Maple, "family@maplegrove.example", "Family#2024"), "Message Panel"), "Can Alice have visitors on Sunday?");
@@ -51,7 +51,7 @@ namespace GallaVik.Tests
             Assert.Contains("Garden party on Friday", family);
         }
 
-        // J16: a second person's phone runs as its own process (one app per process), on the commands given.
+        // A second person's phone runs as its own process (one app per process), on the commands given.
         static string AnotherPhone(WebApplication server, params string[] commands)
         {
             var folder = Path.Combine(Path.GetTempPath(), "gallavik-tests", Guid.NewGuid().ToString("N"));
@@ -67,7 +67,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J16_the_admins_answer_reaches_the_family_as_a_push_that_opens_the_messages()
+        public void The_admins_answer_reaches_the_family_as_a_push_that_opens_the_messages()
         {
             using var server = SmileServerHost.Start();
             using var family = On(server, Steps.Maple, "family@maplegrove.example", "Family#2024");
@@ -81,7 +81,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J29_sunrise_resident_chat_lists_resident_users_and_the_staff_post_waits_for_approval()
+        public void Sunrise_resident_chat_lists_resident_users_and_the_staff_post_waits_for_approval()
         {
             using var server = SmileServerHost.Start();
             var staff = Open(On(server, Steps.Sunrise, "staff@sunriseoaks.example", "Staff#2024"), "Resident Messages");
@@ -102,7 +102,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J30_sunrise_family_chat_reads_and_answers_a_family()
+        public void Sunrise_family_chat_reads_and_answers_a_family()
         {
             using var server = SmileServerHost.Start();
             Send(Open(On(server, Steps.Sunrise, "family@sunriseoaks.example", "Family#2024"), "Message Panel"), "Is the hairdresser open Monday?");
@@ -119,7 +119,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J31_admin_approves_edits_and_deletes_and_the_family_sees_each_change()
+        public void Admin_approves_edits_and_deletes_and_the_family_sees_each_change()
         {
             using var server = SmileServerHost.Start();
             var staff = Open(On(server, Steps.Maple, "staff@maplegrove.example", "Staff#2024"), "Message Panel");
@@ -160,7 +160,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J32_staff_directory_searches_and_chats_with_a_staff_member_polled_copied_and_deleted()
+        public void Staff_directory_searches_and_chats_with_a_staff_member_polled_copied_and_deleted()
         {
             using var server = SmileServerHost.Start();
             var admin = Open(On(server, Steps.Maple, "admin@maplegrove.example", "Admin#2024"), "Service Directory");
@@ -189,7 +189,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J33_resident_directory_searches_describes_and_calls()
+        public void Resident_directory_searches_describes_and_calls()
         {
             using var phone = Open(Steps.LogIn(Steps.Maple, "resident@maplegrove.example", "Resident#2024"), "Directory");
             Assert.IsType<AllResidentDirectory>(phone.Current);

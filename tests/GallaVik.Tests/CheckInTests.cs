@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GallaVik.Tests
 {
-    // J22 admin check-in and J23 admin RSVP, reached from the Calendar; the residents' side on a second phone
+    // Admin check-in and admin RSVP, reached from the Calendar; the residents' side on a second phone
     // against the same server.
     public class CheckInTests
     {

@@ -31,14 +31,14 @@ namespace GallaVik.Tests
         public static Phone Sunrise(string user, string password) => Steps.LogIn(Steps.Sunrise, user, password);
     }
 
-    // J5, J8-J15, U1-U3: the dashboard, the menu and the account after log-in.
+    // The dashboard, the menu and the account after log-in.
     public class DashboardAccountTests
     {
         const string SunriseFamily = "family@sunriseoaks.example", SunriseAdmin = "admin@sunriseoaks.example";
         const string MapleFamily = "family@maplegrove.example", MapleResident = "resident@maplegrove.example";
 
         [Fact]
-        public void J8_Home_tiles_and_menu_entries_open_their_pages()
+        public void Home_tiles_and_menu_entries_open_their_pages()
         {
             using var phone = Steps.LogIn(Steps.Maple, MapleFamily, "Family#2024");
             Assert.IsType<Home>(phone.Current);
@@ -87,7 +87,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J9_Picker_switches_the_resident_later_calls_are_about()
+        public void Picker_switches_the_resident_later_calls_are_about()
         {
             using var phone = DashboardSteps.Sunrise(SunriseFamily, "Family#2024");
             Assert.Equal(201, GallaVikPreferences.GetResidentOrDivisionId());
@@ -97,7 +97,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J10_Help_opens_the_guide_of_the_role()
+        public void Help_opens_the_guide_of_the_role()
         {
             using var phone = DashboardSteps.Sunrise(SunriseFamily, "Family#2024");
             Phone.Events.Clear();
@@ -114,7 +114,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J11_Profile_edits_are_saved_and_shown_again()
+        public void Profile_edits_are_saved_and_shown_again()
         {
             using var phone = Steps.LogIn(Steps.Maple, MapleFamily, "Family#2024").Run("tap nav.png", "Profile");
             Assert.IsType<UserProfile>(phone.Current);
@@ -143,7 +143,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J12_Changed_password_is_the_one_login_checks()
+        public void Changed_password_is_the_one_login_checks()
         {
             using var phone = Steps.LogIn(Steps.Maple, MapleResident, "Resident#2024").Run("tap nav.png", "Change Password");
             Assert.IsType<UpdatePassword>(phone.Current);
@@ -193,7 +193,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J13_Logout_returns_to_login_and_ends_the_session()
+        public void Logout_returns_to_login_and_ends_the_session()
         {
             using var phone = Steps.LogIn(Steps.Maple, MapleFamily, "Family#2024");
             var token = GallaVikPreferences.GetLoginDetails().TokenId;
@@ -210,7 +210,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J14_Biometric_switch_follows_the_touch()
+        public void Biometric_switch_follows_the_touch()
         {
             using var phone = Steps.LogIn(Steps.Maple, MapleFamily, "Family#2024").Run("menu", "toggle EnableBioMetric", "no");
             Assert.Contains(Constant.AuthenticationFailed, phone.Dialog);
@@ -226,7 +226,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J5_Fingerprint_logs_in_with_the_saved_account()
+        public void Fingerprint_logs_in_with_the_saved_account()
         {
             using var phone = Steps.LogIn(Steps.Maple, MapleFamily, "Family#2024").Run("menu", "toggle EnableBioMetric", "yes", "OK", "menu", "tap nav.png", "Logout");
             Assert.IsType<Login>(phone.Current);
@@ -238,7 +238,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J15_Notification_switch_registers_the_phone_with_the_server()
+        public void Notification_switch_registers_the_phone_with_the_server()
         {
             using var phone = Steps.LogIn(Steps.Maple, MapleFamily, "Family#2024").Run("menu", "toggle EnableNotification");
             Assert.False(GallaVikPreferences.GetNotificationPreference());
@@ -249,7 +249,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void U1_Sunrise_consent_is_asked_until_given_and_stored()
+        public void Sunrise_consent_is_asked_until_given_and_stored()
         {
             using var phone = Steps.Community(Steps.Sunrise).Run("type UserName " + SunriseFamily, "type Password Family#2024", "tap Login");
             Assert.IsType<UserConsentPopup>(phone.Current);
@@ -265,7 +265,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void U2_Expiration_warning_shows_once_after_login()
+        public void Expiration_warning_shows_once_after_login()
         {
             using var phone = Steps.Community(Steps.Maple);
             DashboardSteps.Server(phone).ResidentById(103).MembershipExpires = DateTime.Today;
@@ -277,7 +277,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void U3_Home_badges_show_the_unread_counts()
+        public void Home_badges_show_the_unread_counts()
         {
             using var phone = Steps.Community(Steps.Sunrise);
             var store = DashboardSteps.Server(phone);

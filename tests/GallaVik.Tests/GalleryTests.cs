@@ -5,7 +5,7 @@ using Xunit;
 
 namespace GallaVik.Tests
 {
-    // J36-J39: memorable moments (per resident: photos, audio, video) and the community gallery (per division).
+    // Memorable moments (per resident: photos, audio, video) and the community gallery (per division).
     public class GalleryTests
     {
         const string Admin = "admin@maplegrove.example", Family = "family@maplegrove.example", Resident = "resident@maplegrove.example";
@@ -28,7 +28,7 @@ namespace GallaVik.Tests
         static int Images(Phone phone) => Regex.Matches(phone.Render(), @"\(image http\S+/resizeImage/").Count;
 
         [Fact]
-        public void J36_admin_picks_a_resident_and_hides_a_photo_for_itself_only()
+        public void Admin_picks_a_resident_and_hides_a_photo_for_itself_only()
         {
             using var phone = Moments(Admin, "Admin#2024");
             Assert.Contains("No records found", phone.Render());   // opened on the first resident, Alice Martin
@@ -48,7 +48,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J36_audio_plays_shares_and_deletes_the_ticked_recordings()
+        public void Audio_plays_shares_and_deletes_the_ticked_recordings()
         {
             using var phone = Upload(Moments(Resident, "Resident#2024"), "Song for you", AppResource.ChooseAudio, "voice.amr").Run("tap Aud");
             Assert.Contains("Song for you", phone.Render());
@@ -66,7 +66,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J36_video_opens_in_the_player_and_deletes()
+        public void Video_opens_in_the_player_and_deletes()
         {
             using var phone = Upload(Moments(Resident, "Resident#2024"), "Our walk", AppResource.ChooseVideo, "clip.mp4").Run("tap Vid", "tap Our walk");
             Assert.IsType<PreviewVideo>(phone.Current);
@@ -78,7 +78,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J37_resident_uploads_a_photo_and_a_recording_and_sees_them()
+        public void Resident_uploads_a_photo_and_a_recording_and_sees_them()
         {
             using var phone = Upload(Moments(Resident, "Resident#2024"), "Garden party", "Image", "photo.png");
             Assert.Contains(AppResource.UploadSuccessfully, phone.Toasts);
@@ -118,9 +118,9 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J38_J39_admin_posts_photos_to_the_gallery_and_deletes_one_for_everyone()
+        public void Admin_posts_photos_to_the_gallery_and_deletes_one_for_everyone()
         {
-            AdminMemorableMomentsMenu.SelectedResidentId = 0;   // a freshly started app: no resident picked in J36 yet
+            AdminMemorableMomentsMenu.SelectedResidentId = 0;   // a freshly started app: no resident picked in the admin menu yet
             using var phone = LogIn(Admin, "Admin#2024").Run("menu", "tap Smile Gallery");
             Assert.Equal(1, Images(phone));
             phone.Run("tap +", "type ent_Title Summer fair", "tap chooseControl", "Image", "photo.png,photo.png", "tap Add");
@@ -137,7 +137,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J38_family_browses_downloads_and_hides_a_gallery_photo()
+        public void Family_browses_downloads_and_hides_a_gallery_photo()
         {
             using var phone = Moments(Family, "Family#2024");
             Assert.IsType<MemorableMoment>(phone.Current);

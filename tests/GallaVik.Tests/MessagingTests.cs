@@ -68,14 +68,14 @@ namespace GallaVik.Tests
             Api(phone, $"GetMessagesForStaffUpdated?residentId={residentId}&moduleId={moduleId}&pageNumber=1&pagecount=100").GetRawText();
     }
 
-    // J26, J27, U4-U6: messages of families and residents with the staff, resident groups and their chat,
+    // Messages of families and residents with the staff, resident groups and their chat,
     // resident-to-resident chat. The staff's side is read and written through the server as the staff's app does.
     public class MessagingTests
     {
         const string Frank = "resident@sunriseoaks.example", Evelyn = "evelyn@sunriseoaks.example", Resident = "Resident#2024";
 
         [Fact]
-        public void J26_family_member_writes_with_an_image_and_reads_the_staff_reply()
+        public void Family_member_writes_with_an_image_and_reads_the_staff_reply()
         {
             using var phone = Chat.Messages("family@sunriseoaks.example", "Family#2024");
             Assert.IsType<Message>(phone.Current);
@@ -99,7 +99,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J26_video_and_file_attachments_open_in_the_player_and_download()
+        public void Video_and_file_attachments_open_in_the_player_and_download()
         {
             using var phone = Chat.Messages("family@sunriseoaks.example", "Family#2024");
             phone.Attach(2, "clip.mp4").Attach(3, "menu.pdf");
@@ -121,7 +121,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void J27_resident_chats_with_staff_who_answer_within_a_poll_then_copies_and_deletes()
+        public void Resident_chats_with_staff_who_answer_within_a_poll_then_copies_and_deletes()
         {
             using var phone = Chat.Messages(Frank, Resident);
             Assert.IsType<CommunityCommunication>(phone.Current);
@@ -139,7 +139,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void U4_resident_creates_renames_edits_leaves_and_deletes_groups()
+        public void Resident_creates_renames_edits_leaves_and_deletes_groups()
         {
             using var phone = Chat.Messages(Frank, Resident).Run("tap Groups", "tap Manage Groups", "Create Groups")
                 .Tick("Evelyn Hart").Tick("Irene Dubois").Run("tap Next", "type grpName Garden Club", "tap Create", "OK");
@@ -186,7 +186,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void U5_group_members_read_each_others_messages_and_delete_only_their_own()
+        public void Group_members_read_each_others_messages_and_delete_only_their_own()
         {
             var server = Chat.Server();
             try
@@ -216,7 +216,7 @@ namespace GallaVik.Tests
         }
 
         [Fact]
-        public void U6_residents_write_to_each_other_and_unread_senders_show_in_bold()
+        public void Residents_write_to_each_other_and_unread_senders_show_in_bold()
         {
             var server = Chat.Server();
             try

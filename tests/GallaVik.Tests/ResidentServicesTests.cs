@@ -6,8 +6,7 @@ using Xunit;
 
 namespace GallaVik.Tests
 {
-    // J34 life story, J35 maintenance, J40/J41 newsletters and menus, J42 games, J43 virtual tour,
-    // J44 calendar event, J45 review link: from the menu, as the role.
+    // Life story, maintenance, newsletters and menus, games, virtual tour, calendar event and review link: from the menu, as the role.
     public class ResidentServicesTests
     {
         static Phone Resident(string community) => community == Steps.Maple

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace GallaVik.Tests
 {
-    // J1-J4, J7: from the app's start to the menu.
+    // From the app's start to the menu.
     public class StartTests
     {
         [Fact]
