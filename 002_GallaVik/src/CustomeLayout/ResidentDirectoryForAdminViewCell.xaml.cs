@@ -27,8 +27,8 @@ public partial class ResidentDirectoryForAdminViewCell : ViewCell
     void PrepareResidents(Object sender, EventArgs args)
     {
         // The tap parameter is the bound Id; -1 means the select-all row rather than a resident.
-        int args3 = Convert.ToInt32((((TappedEventArgs)args).Parameter).ToString());
-        if (args3 != -1)
+        int residentId = Convert.ToInt32((((TappedEventArgs)args).Parameter).ToString());
+        if (residentId != -1)
         {
             // Opening a single thread discards any group selection: IsAllChecked is forced true so
             // SelectAllNone takes its clear-everything branch.
@@ -45,12 +45,12 @@ public partial class ResidentDirectoryForAdminViewCell : ViewCell
             }
             ResidentDirectoryMasterPageForAdmin.oldItem = View;
             ResidentDirectoryMasterPageForAdmin.SelectedResidentId = res.Id;
-            NavigationPage sdf = new NavigationPage(new AdminMessagingPage(new Users() { Id = res.Id, Name = res.Name }, false, false, res.Tokens));
-            App.Navigation = sdf.Navigation;
-            ((FlyoutPage)(this.Parent.Parent.Parent.Parent.Parent.Parent)).Detail = sdf;
+            NavigationPage page = new NavigationPage(new AdminMessagingPage(new Users() { Id = res.Id, Name = res.Name }, false, false, res.Tokens));
+            App.Navigation = page.Navigation;
+            ((FlyoutPage)(this.Parent.Parent.Parent.Parent.Parent.Parent)).Detail = page;
             ((FlyoutPage)(this.Parent.Parent.Parent.Parent.Parent.Parent)).IsPresented = false;
 
-            sdf.BarBackgroundColor = Microsoft.Maui.Graphics.Color.FromArgb(Constant.BaseColor);
+            page.BarBackgroundColor = Microsoft.Maui.Graphics.Color.FromArgb(Constant.BaseColor);
         }else{
             if(ResidentDirectoryMasterPageForAdmin.SelectedResidents.Any())
             {

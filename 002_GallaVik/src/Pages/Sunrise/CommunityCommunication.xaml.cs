@@ -706,7 +706,7 @@ namespace GallaVik.Pages.Sunrise
                             // gets its own request only when it has tokens.
                             if (App.AdminMobileTokens != null && App.AdminMobileTokens.Any())
                             {
-                                var ssid = new GenericWrapper<string>();
+                                var resultNotification = new GenericWrapper<string>();
                                 var objHeaderModel = GenricHeaderSetting.SetHeader();
                                 var iosToken = App.AdminMobileTokens.Where(x => x.DeviceType.ToLower() == "ios").Select(x => x.Token).ToList();
                                 var androidTokens = App.AdminMobileTokens.Where(x => x.DeviceType.ToLower() == "android").Select(x => x.Token).ToList();
@@ -719,7 +719,7 @@ namespace GallaVik.Pages.Sunrise
                                         Tokens = iosToken
                                     };
                                     _baseUrl = Domain.SendNotificationToIOS;
-                                    ssid = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<string>>(_baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(objNotificationRequestModelIos), ssid);
+                                    resultNotification = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<string>>(_baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(objNotificationRequestModelIos), resultNotification);
                                 }
 
                                 if (androidTokens.Any())
@@ -729,7 +729,7 @@ namespace GallaVik.Pages.Sunrise
                                         Tokens = androidTokens
                                     };
                                     _baseUrl = Domain.SendPushNotificationToANDROID;
-                                    ssid = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<string>>(_baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(objNotificationRequestModelAndroid), ssid);
+                                    resultNotification = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<string>>(_baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(objNotificationRequestModelAndroid), resultNotification);
                                 }
                             }
 
