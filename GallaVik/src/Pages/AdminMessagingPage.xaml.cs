@@ -637,7 +637,7 @@ namespace GallaVik.Pages
                     if (GallaVikPreferences.GetIsSunrise())
                     {
                         var Module = GallaVikPreferences.GetMessageModules().Where(x => x.Abbreviation.ToLower().Equals(ModuleKey)).FirstOrDefault();
-                        _objMessagePostResquestModel.RoleId = 8;
+                        _objMessagePostResquestModel.RoleId = GenericCodes.RoleIdForSunriseAdmin;
                         _objMessagePostResquestModel.ModuleId = Module.Id;
                         _objMessagePostResquestModel.ModuleKey = Module.Abbreviation;
                     }

@@ -662,7 +662,7 @@ namespace GallaVik.Pages.Sunrise
 
                         //Creating input
                         var Module = GallaVikPreferences.GetMessageModules().Where(x => x.Abbreviation.ToLower().Equals("r2c")).FirstOrDefault();
-                        _objMessagePostResquestModel.RoleId = 5;
+                        _objMessagePostResquestModel.RoleId = GenericCodes.RoleIdForSunriseResident;
                         _objMessagePostResquestModel.ModuleId = Module.Id;
                         _objMessagePostResquestModel.ModuleKey = Module.Abbreviation;
                         _objMessagePostResquestModel.UserId = _loginDetails.UserId;
