@@ -20,7 +20,7 @@ namespace SmileServer
         /// <summary>UserId → chosen MessagePreferences index (UpdateUser's EmailNotificationId).</summary>
         public Dictionary<int, int> EmailNotifications { get; set; } = new();
 
-        /// <summary>What an id sent as "residentId" stands for, read by the caller's role (api.md §1.5):
+        /// <summary>What an id sent as "residentId" stands for, read by the caller's role:
         /// admin/staff send a division id (all its residents), others a resident id of their own;
         /// a family user's division id (before the resident picker) means their relatives in it.</summary>
         public ActivityScope ScopeFor(User caller, int id)

@@ -171,7 +171,7 @@ namespace SmileServer
                 : user.ResidentIds.Select(store.ResidentById).Any(r => r?.DivisionId == divisionId);
 
         /// <summary>The division an app id (ResidentOrDivisionId) stands for: admin/staff send a division id, others
-        /// a resident id, or a division id before a family user picks a resident (api.md §1.5). 0 if the caller may not see it.</summary>
+        /// a resident id, or a division id before a family user picks a resident. 0 if the caller may not see it.</summary>
         public static int DivisionOf(Store store, User user, int id)
         {
             if (!(user.IsAdmin || user.IsStaff) && SeesResident(store, user, id)) return store.ResidentById(id).DivisionId;

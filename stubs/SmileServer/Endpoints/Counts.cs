@@ -1,4 +1,4 @@
-// Stands in for the web server's unread-count routes under SmileApi/Smile (the dashboard badges, api.md §4):
+// Stands in for the web server's unread-count routes under SmileApi/Smile (the dashboard badges):
 // GetUnreadMessagesForResidentUser, GetUnreadCountForGroupMessages, GetUnreadMessagesForAdmin,
 // GetUnreadMessagesCount, GetUnreadMessagesForFamilyUser and GetResidentUsers, all counted from Store.Messages
 // (a message is unread for a user not in its ReadBy; modules F2C=1, R2C=2, R2R=3).
