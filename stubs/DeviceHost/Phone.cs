@@ -235,6 +235,10 @@ public sealed class Phone : IDisposable
     {
         if (Instance == this) Instance = null;
         push?.Dispose();
+        // The app closes as on a phone: its window is destroyed, so the page on screen disappears and stops polling.
+        Loop.Adopt();
+        ((IWindow)Window)?.Destroying();
+        Window = null;
         var server = Server;
         if (server != null) Task.Run(() => server.StopAsync()).Wait();
         Server = null;
