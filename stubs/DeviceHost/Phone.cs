@@ -196,7 +196,16 @@ public sealed class Phone : IDisposable
         }
         else
         {
-            try { reply = Screen.Do(command); }
+            try
+            {
+                reply = Screen.Do(command);
+                // A name not on the screen yet (the app still busy off its main thread): the user waits up to 5 s for it.
+                for (var end = DateTime.UtcNow.AddSeconds(5); reply.StartsWith("?? nothing called") && DateTime.UtcNow < end; reply = Screen.Do(command))
+                {
+                    Pump(TimeSpan.FromMilliseconds(200), true);
+                    Screen.Render();
+                }
+            }
             catch (Exception e) { reply = "!! app exception: " + (e is System.Reflection.TargetInvocationException t ? t.InnerException : e); }
         }
         Pump();
@@ -204,7 +213,7 @@ public sealed class Phone : IDisposable
     }
 
     /// <summary>Runs the app's main thread until it is idle: nothing queued for `quiet` (default 100 ms) and no
-    /// HTTP request in flight; at most 30 s. With `full`, runs for the whole time given.</summary>
+    /// HTTP request in flight or ended within it; at most 30 s. With `full`, runs for the whole time given.</summary>
     public void Pump(TimeSpan? quiet = null, bool full = false)
     {
         Loop.Adopt();
@@ -214,7 +223,7 @@ public sealed class Phone : IDisposable
         {
             var wait = full ? end - DateTime.UtcNow : q;
             if (wait <= TimeSpan.Zero) break;
-            if (!Loop.RunOne(wait) && !full && HttpWatch.Active == 0) return;
+            if (!Loop.RunOne(wait) && !full && HttpWatch.Active == 0 && DateTime.UtcNow - HttpWatch.LastEnded >= q) return;
         }
     }
 
@@ -256,6 +265,7 @@ public sealed class Phone : IDisposable
         static MeterListener listener;
         static long active;
         public static long Active => Interlocked.Read(ref active);
+        public static DateTime LastEnded { get; private set; }   // a reply's reading may go on off the main thread
 
         public static void Start()
         {
@@ -264,7 +274,7 @@ public sealed class Phone : IDisposable
             {
                 InstrumentPublished = (i, l) => { if (i.Meter.Name == "System.Net.Http" && i.Name == "http.client.active_requests") l.EnableMeasurementEvents(i); },
             };
-            listener.SetMeasurementEventCallback<long>((_, m, _, _) => Interlocked.Add(ref active, m));
+            listener.SetMeasurementEventCallback<long>((_, m, _, _) => { Interlocked.Add(ref active, m); if (m < 0) LastEnded = DateTime.UtcNow; });
             listener.Start();
         }
     }
