@@ -10,14 +10,14 @@ namespace GallaVik.ApiHandler
     {
         #region Login Api
         /// <summary>
-        /// Each of username, password and deviceId is URL-encoded so that '&amp;', '=' or '+' in
-        /// them cannot split or alter the query string.
+        /// Username and deviceId are URL-encoded so that '&amp;', '=' or '+' in them cannot split
+        /// or alter the query string.
         /// </summary>
         public string LoginApi(string BaseUrl, string username, string password, string deviceId)
         {
-            // The password travels in the query string, so it appears wherever the full URL is
-            // logged.
-            return string.Format("{0}?username={1}&password={2}&deviceId={3}", BaseUrl, WebUtility.UrlEncode(username), WebUtility.UrlEncode(password), WebUtility.UrlEncode(deviceId));
+            // The password stays out of the URL, which logs keep; it goes in the request body, as
+            // the Login page posts it.
+            return string.Format("{0}?username={1}&deviceId={2}", BaseUrl, WebUtility.UrlEncode(username), WebUtility.UrlEncode(deviceId));
         }
         #endregion
 

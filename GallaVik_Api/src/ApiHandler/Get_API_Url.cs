@@ -12,10 +12,10 @@ namespace GallaVik_Api.ApiHandler
     {
         public string LoginApi(string BaseUrl, string username, string password, string deviceId)
         {
-            // Username, password and device id are URL-encoded, so a character such as '&' or '='
-            // in a password is sent as "%26" or "%3D". It then cannot split into a separate query
-            // value.
-            return string.Format(("{0}?username={1}&password={2}&deviceId={3}"), BaseUrl, System.Net.WebUtility.UrlEncode(username), System.Net.WebUtility.UrlEncode(password), System.Net.WebUtility.UrlEncode(deviceId));
+            // Username and device id are URL-encoded, so a character such as '&' or '=' in them is
+            // sent as "%26" or "%3D". The password stays out of the URL, which logs keep; it goes in
+            // the request body.
+            return string.Format(("{0}?username={1}&deviceId={2}"), BaseUrl, System.Net.WebUtility.UrlEncode(username), System.Net.WebUtility.UrlEncode(deviceId));
         }
 
         public string SSOLoginApi(string BaseUrl, string code, int userid, string deviceId)
