@@ -318,8 +318,8 @@ public partial class SunriseAdminResidentMessageMasterPage : FlyoutPage
 			if (users != null)
 			{
 				mobileTokens.AddRange(users.MobileTokens);
+				region = users.Region;
 			}
-			region = users.Region;
 		}
 		var navPage = new NavigationPage(new AdminMessagingPage(new Users { IsResidentUserExists = true }, true, true, mobileTokens, region))
 		{ BarBackgroundColor = Color.FromArgb(Constant.BaseColor) };
