@@ -176,6 +176,16 @@ namespace GallaVik.Tests
             DashboardSteps.Server(phone).UserById(1004).IsForcePasswordUpdate = true;
             phone.Run("type UserName " + MapleResident, "type Password Resident#2024", "tap Login");
             Assert.IsType<UpdatePassword>(phone.Current);
+
+            // A call that fails (the session ended meanwhile) leaves the form for another try.
+            var store = DashboardSteps.Server(phone);
+            var token = GallaVikPreferences.GetLoginDetails().TokenId;
+            var session = store.Sessions[token];
+            store.Sessions.Remove(token);
+            phone.Run("type OldPassword Resident#2024", "type NewPassword Maple#2025", "type confirmPassword Maple#2025", "tap btnUpdate");
+            Assert.IsType<UpdatePassword>(phone.Current);
+            store.Sessions[token] = session;
+
             phone.Run("type OldPassword Resident#2024", "type NewPassword Maple#2025", "type confirmPassword Maple#2025", "tap btnUpdate");
             Assert.IsType<Login>(phone.Current);
             Assert.False(GallaVikPreferences.GetBiometricPreference());

@@ -331,7 +331,7 @@ namespace GallaVik.ApiHandler
                     objHttpResponseMessage = await client.PostAsync(uri, content);
                     if (objHttpResponseMessage == null)
                     {
-                        return new UpdatePasswordResponseModel { Message = AppResource.NotGettingResponse };
+                        return new UpdatePasswordResponseModel { Message = AppResource.NotGettingResponse, IsFailed = true };
                     }
                     else if (objHttpResponseMessage.IsSuccessStatusCode)
                     {
@@ -343,7 +343,7 @@ namespace GallaVik.ApiHandler
                     {
                         // 302 is treated as an invalid login, matching 401.
                         int status = Convert.ToInt32(objHttpResponseMessage.StatusCode);
-                        UpdatePasswordResponseModel updatePasswordResponseModel = new UpdatePasswordResponseModel();
+                        UpdatePasswordResponseModel updatePasswordResponseModel = new UpdatePasswordResponseModel { IsFailed = true };
                         switch (status)
                         {
                             case 400:
@@ -369,7 +369,7 @@ namespace GallaVik.ApiHandler
             }
             catch (Exception ee)
             {
-                return new UpdatePasswordResponseModel { Message = AppResource.LblInternalServerError };
+                return new UpdatePasswordResponseModel { Message = AppResource.LblInternalServerError, IsFailed = true };
             }
         }
 

@@ -90,8 +90,9 @@ public partial class UpdatePassword : ContentPage
             // again.
             ClearFields();
             // After a forced change, fingerprint sign-in is turned off and the app goes back to
-            // the login screen. The new password must then be typed in full.
-            if (App.IsForcePasswordUpdate)
+            // the login screen. The new password must then be typed in full. A call that failed
+            // leaves the user here to try again.
+            if (App.IsForcePasswordUpdate && !objUpdatePassword.IsFailed)
             {
                 App.IsForcePasswordUpdate = false;
                 GallaVikPreferences.SetBiometricPreference(false);

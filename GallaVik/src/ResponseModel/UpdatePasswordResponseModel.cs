@@ -12,11 +12,12 @@ namespace GallaVik.ResponseModel
     }
 
     /// <summary>
-    /// Reply to a password change: a message only.
+    /// Reply to a password change: a message only. IsFailed marks a call that got no 2xx reply.
     /// </summary>
     public class UpdatePasswordResponseModel
     {
         public string Message { get; set; }
+        public bool IsFailed { get; set; }
     }
 
 }
