@@ -136,6 +136,12 @@ namespace GallaVik.Tests
             Assert.Contains("[device] copied: Could someone fix my reading lamp?", Phone.Events);
             phone.Run("tap " + Chat.Row(phone, "reading lamp"), "tap deleteicon.png", "Delete");
             Assert.DoesNotContain("reading lamp", phone.Render());
+
+            // A send that cannot reach the server says so and keeps the text.
+            Chat.Stop(phone.Server);
+            phone.Say("Is the lamp fixed?");
+            Assert.Contains(AppResource.NetConnectionCheck, phone.Toasts);
+            Assert.Contains("editor: \"Is the lamp fixed?\"", phone.Render());
         }
 
         [Fact]

@@ -411,7 +411,7 @@ namespace GallaVik.Pages.Sunrise
                                 item.HeaderDateFormat = Utility.FormattedDateWithDay(item.TimeStamp);
 
                         }
-                        var enumerable = objMessage.Messages.OrderBy(x => x.TimeStamp).GroupBy(objMessageModel => objMessageModel.HeaderDateFormat).Select(datedatagroup => new Grouping<string, MessageModel>(datedatagroup.Key.ToString(), datedatagroup));
+                        var enumerable = objMessage.Messages.Where(x => x.IsApproved).OrderBy(x => x.TimeStamp).GroupBy(objMessageModel => objMessageModel.HeaderDateFormat).Select(datedatagroup => new Grouping<string, MessageModel>(datedatagroup.Key.ToString(), datedatagroup));
 
                         dategrouped = new ObservableCollection<Grouping<string, MessageModel>>(enumerable);
 
@@ -648,6 +648,8 @@ namespace GallaVik.Pages.Sunrise
         #region -------------Post Messages--------------
         public async void PostMessgaes()
         {
+            var failed = false;
+            var typed = _messageEntry?.Text;
             try
             {
                 {
@@ -692,7 +694,8 @@ namespace GallaVik.Pages.Sunrise
                         // before the network call.
                         _messageEntry.Text = string.Empty;
                         await Task.Yield();
-                        _objMessageResponseModel = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<MessageResponseModel>>(_baseUrl, true, GenricHeaderSetting.SetHeader(), JsonConvert.SerializeObject(_objMessagePostResquestModel), _objMessageResponseModel);
+                        // A failed call hands back null rather than an earlier reply, so it lands in the catch.
+                        _objMessageResponseModel = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<MessageResponseModel>>(_baseUrl, true, GenricHeaderSetting.SetHeader(), JsonConvert.SerializeObject(_objMessagePostResquestModel), null);
 
 
                         // Success needs both the success status code and a null Errors value.
@@ -749,14 +752,20 @@ namespace GallaVik.Pages.Sunrise
             }
             catch
             {
-
+                // The typed text and the attachments stay for another try.
+                failed = true;
+                _messageEntry.Text = typed;
+                DependencyService.Get<IToast>().ShowToast(AppResource.NetConnectionCheck);
             }
             finally
             {
                 ToolbarItems.Clear();
                 listitemTapped.Clear();
-                _mediainBase64List = new List<FileInput> { };
-                _messageEntry.Text = "";
+                if (!failed)
+                {
+                    _mediainBase64List = new List<FileInput> { };
+                    _messageEntry.Text = "";
+                }
 
                 UserDialogs.Instance.HideHud();
                 DeleteOrSendInProgress = false;
