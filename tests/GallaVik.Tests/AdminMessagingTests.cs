@@ -99,6 +99,7 @@ namespace GallaVik.Tests
             var frank = admin.Render();
             Assert.Contains("Movie night at 7", frank);
             Assert.Contains("Eye test at 10", frank);
+            Chat.SendsOffline(admin, server);
         }
 
         [Fact]
@@ -186,6 +187,7 @@ namespace GallaVik.Tests
             var chat = admin.Render();
             Assert.DoesNotContain("Can you cover Friday?", chat);
             Assert.Contains("Sure, I can", chat);
+            Chat.SendsOffline(admin, server);
         }
 
         [Fact]

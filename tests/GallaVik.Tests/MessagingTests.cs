@@ -24,6 +24,15 @@ namespace GallaVik.Tests
 
         public static void Stop(WebApplication server) => Task.Run(() => server.StopAsync()).Wait();
 
+        // With the server gone, a send says so and leaves the text in the box.
+        public static void SendsOffline(Phone phone, WebApplication server)
+        {
+            Stop(server);
+            phone.Say("Still there?");
+            Assert.Contains(AppResource.NetConnectionCheck, phone.Toasts);
+            Assert.Contains("editor: \"Still there?\"", phone.Render());
+        }
+
         public static Phone Say(this Phone phone, string text) =>
             phone.Run($"type {Number(phone.Render(), @"\[(\d+)\] editor:")} {text}", "tap send.png");
 
@@ -96,6 +105,7 @@ namespace GallaVik.Tests
             Assert.IsType<GalleryTemplate>(phone.Current);
             phone.Run("back").Run("tap " + Chat.Row(phone, "hair salon"), "tap deleteicon.png", "Delete");
             Assert.DoesNotContain("hair salon", phone.Render());
+            Chat.SendsOffline(phone, phone.Server);
         }
 
         [Fact]
@@ -136,12 +146,7 @@ namespace GallaVik.Tests
             Assert.Contains("[device] copied: Could someone fix my reading lamp?", Phone.Events);
             phone.Run("tap " + Chat.Row(phone, "reading lamp"), "tap deleteicon.png", "Delete");
             Assert.DoesNotContain("reading lamp", phone.Render());
-
-            // A send that cannot reach the server says so and keeps the text.
-            Chat.Stop(phone.Server);
-            phone.Say("Is the lamp fixed?");
-            Assert.Contains(AppResource.NetConnectionCheck, phone.Toasts);
-            Assert.Contains("editor: \"Is the lamp fixed?\"", phone.Render());
+            Chat.SendsOffline(phone, phone.Server);
         }
 
         [Fact]
@@ -200,23 +205,27 @@ namespace GallaVik.Tests
                 using (var frank = Chat.Messages(Frank, Resident, SmileServerHost.BaseAddress(server)))
                     frank.Run("tap Groups", "tap Stargazers").Say("Meteor shower at midnight!");
 
-                using var evelyn = Chat.Messages(Evelyn, Resident, SmileServerHost.BaseAddress(server)).Run("tap Groups", "tap Stargazers");
-                Assert.IsType<SunriseGroupMessagePage>(evelyn.Current);
-                Assert.Contains("Meteor shower at midnight!", evelyn.Render());
-                evelyn.Say("I'll bring blankets.");
-                Chat.Api(evelyn, "SendGroupMessage", new { Message = "Count me in.", GroupId = 6001 }, "irene@sunriseoaks.example", Resident);
-                Assert.True(evelyn.Until(() => evelyn.Render().Contains("Count me in."), TimeSpan.FromSeconds(12)));
-                evelyn.Run("tap " + Chat.Row(evelyn, "Meteor shower"), "tap copyicon.png");
-                Assert.Contains("[device] copied: Meteor shower at midnight!", Phone.Events);
+                using (var evelyn = Chat.Messages(Evelyn, Resident, SmileServerHost.BaseAddress(server)).Run("tap Groups", "tap Stargazers"))
+                {
+                    Assert.IsType<SunriseGroupMessagePage>(evelyn.Current);
+                    Assert.Contains("Meteor shower at midnight!", evelyn.Render());
+                    evelyn.Say("I'll bring blankets.");
+                    Chat.Api(evelyn, "SendGroupMessage", new { Message = "Count me in.", GroupId = 6001 }, "irene@sunriseoaks.example", Resident);
+                    Assert.True(evelyn.Until(() => evelyn.Render().Contains("Count me in."), TimeSpan.FromSeconds(12)));
+                    evelyn.Run("tap " + Chat.Row(evelyn, "Meteor shower"), "tap copyicon.png");
+                    Assert.Contains("[device] copied: Meteor shower at midnight!", Phone.Events);
 
-                evelyn.Run("tap " + Chat.Row(evelyn, "Meteor shower"), "tap deleteicon.png", "Delete");
-                Assert.Contains(AppResource.CannotDeleteMessage, evelyn.Toasts);
-                evelyn.Run("tap " + Chat.Row(evelyn, "blankets"), "tap deleteicon.png", "Delete");
-                Assert.DoesNotContain("blankets", evelyn.Render());
-                Assert.Contains("Meteor shower at midnight!", evelyn.Render());
+                    evelyn.Run("tap " + Chat.Row(evelyn, "Meteor shower"), "tap deleteicon.png", "Delete");
+                    Assert.Contains(AppResource.CannotDeleteMessage, evelyn.Toasts);
+                    evelyn.Run("tap " + Chat.Row(evelyn, "blankets"), "tap deleteicon.png", "Delete");
+                    Assert.DoesNotContain("blankets", evelyn.Render());
+                    Assert.Contains("Meteor shower at midnight!", evelyn.Render());
 
-                evelyn.Run("back", "tap Manage Groups", "Leave", "tap Stargazers", "Leave", "OK");
-                Assert.DoesNotContain("Stargazers", evelyn.Render());
+                    evelyn.Run("back", "tap Manage Groups", "Leave", "tap Stargazers", "Leave", "OK");
+                    Assert.DoesNotContain("Stargazers", evelyn.Render());
+                }
+                using var owner = Chat.Messages(Frank, Resident, SmileServerHost.BaseAddress(server)).Run("tap Groups", "tap Stargazers");
+                Chat.SendsOffline(owner, server);
             }
             finally { Chat.Stop(server); }
         }

@@ -618,6 +618,7 @@ namespace GallaVik.Pages
 
         public async void PostMessgaes()
         {
+            var failed = false;
             try
             {
                 lblImageCountInfo.IsVisible = false;
@@ -661,7 +662,8 @@ namespace GallaVik.Pages
                         _objMessagePostResquestModel.SelectedResidents = new int[1] { residentId };
                     }
                     await Task.Yield();
-                    _objMessageResponseModel = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<MessageResponseModel>>(_baseUrl, true, GenricHeaderSetting.SetHeader(), JsonConvert.SerializeObject(_objMessagePostResquestModel), _objMessageResponseModel);
+                    // A failed call hands back null rather than an earlier reply, so it lands in the catch.
+                    _objMessageResponseModel = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<MessageResponseModel>>(_baseUrl, true, GenricHeaderSetting.SetHeader(), JsonConvert.SerializeObject(_objMessagePostResquestModel), null);
                     if (_objMessageResponseModel.StatusCode == GenericCodes.Success)
                     {
                         // Push notices go out only for non-staff senders with known tokens, and
@@ -722,15 +724,21 @@ namespace GallaVik.Pages
             catch (Exception e)
             {
                 Controls.UserDialogs.Maui.UserDialogs.Instance.HideHud();
+                // The typed text and the attachments stay for another try.
+                failed = true;
+                DependencyService.Get<IToast>().ShowToast(AppResource.NetConnectionCheck);
             }
             finally
             {
-                // This block runs on success, failure and exception alike. Selection, attachments
-                // and typed text are therefore cleared even when the send fails.
+                // This block runs on success, failure and exception alike. The selection is always
+                // cleared; attachments and typed text unless the send threw.
                 ToolbarItems.Clear();
                 listitemTapped.Clear();
-                _mediainBase64List = new List<FileInput>();
-                _messageEntry.Text = "";
+                if (!failed)
+                {
+                    _mediainBase64List = new List<FileInput>();
+                    _messageEntry.Text = "";
+                }
                 Controls.UserDialogs.Maui.UserDialogs.Instance.HideHud();
             }
         }

@@ -500,8 +500,8 @@ public partial class Message : ContentPage
 
     public async void PostMessgaes()
     {
-
-
+        var failed = false;
+        var typed = _messageEntry?.Text;
         try
         {
             lblImageCountInfo.IsVisible = false;
@@ -536,12 +536,12 @@ public partial class Message : ContentPage
                 }
                 var header = GenricHeaderSetting.SetHeader();
                 // The text is already copied into the request model, so the editor is emptied
-                // before the network call. If the post fails the text is not put back, and finally
-                // clears it again either way.
+                // before the network call. If the post fails the catch puts it back.
                 _messageEntry.Text = string.Empty;
                 await Task.Yield();
+                // A failed call hands back null rather than an earlier reply, so it lands in the catch.
                 _objMessageResponseModel = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<MessageResponseModel>>(
-               _baseUrl, true, header, JsonConvert.SerializeObject(_objMessagePostResquestModel), _objMessageResponseModel);
+               _baseUrl, true, header, JsonConvert.SerializeObject(_objMessagePostResquestModel), null);
                 if (_objMessageResponseModel.StatusCode == GenericCodes.Success)
                 {
                     _messageEntry.Text = string.Empty;
@@ -598,16 +598,22 @@ public partial class Message : ContentPage
         }
         catch
         {
+            // The typed text and the attachments stay for another try.
+            failed = true;
+            _messageEntry.Text = typed;
+            DependencyService.Get<IToast>().ShowToast(AppResource.NetConnectionCheck);
         }
         finally
         {
-            // This runs whether the post succeeded, failed, threw or had nothing to send, so
-            // pending selections, attachments and typed text are always dropped after a tap on
-            // send.
+            // Pending selections are dropped after every tap on send; attachments and typed text
+            // unless the send threw.
             ToolbarItems.Clear();
             listitemTapped.Clear();
-            _mediainBase64List = new List<FileInput>();
-            _messageEntry.Text = "";
+            if (!failed)
+            {
+                _mediainBase64List = new List<FileInput>();
+                _messageEntry.Text = "";
+            }
             Controls.UserDialogs.Maui.UserDialogs.Instance.HideHud();
         }
     }

@@ -576,6 +576,8 @@ namespace GallaVik.Pages
         public async void PostMessgaes()
         {
             bool sent = false;
+            var failed = false;
+            var typed = _messageEntry?.Text;
             try
             {
                 DeleteOrSendInProgress = true;
@@ -622,7 +624,8 @@ namespace GallaVik.Pages
                     HeaderModel objHeaderModel = GenricHeaderSetting.SetHeader();
                     _messageEntry.Text = string.Empty;
                     await Task.Yield();
-                    _objMessageResponseModel = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<MessageResponseModel>>(_baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(_objMessagePostResquestModel), _objMessageResponseModel);
+                    // A failed call hands back null rather than an earlier reply, so it lands in the catch.
+                    _objMessageResponseModel = await RestApi.Instance.PostWithGenericWrapper<GenericWrapper<MessageResponseModel>>(_baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(_objMessagePostResquestModel), null);
                     sent = _objMessageResponseModel.StatusCode == GenericCodes.Success;
                     // Push notifications go out only after a successful post and only when some
                     // token list exists. A list passed in to the page takes precedence over the
@@ -678,20 +681,31 @@ namespace GallaVik.Pages
             }
             catch
             {
+                // The typed text and the attachment stay for another try.
+                failed = true;
+                _messageEntry.Text = typed;
+                DependencyService.Get<IToast>(DependencyFetchTarget.GlobalInstance).ShowToast(AppResource.NetConnectionCheck);
             }
             finally
             {
-                // The attachment is cleared after every attempt, sent or not, so a new one must be
-                // picked for the next message.
-                _imageinBase64 = null;
-                if (MultipleIds == null)
+                // The attachment is cleared after every attempt that did not throw, sent or
+                // refused, so a new one must be picked for the next message. A send that threw
+                // keeps the page as it is, so the reload does not replace the editor.
+                if (!failed)
                 {
-                    LoadItems();
+                    _imageinBase64 = null;
+                    if (MultipleIds == null)
+                    {
+                        LoadItems();
+                    }
                 }
                 ToolbarItems.Clear();
                 listitemTapped.Clear();
-                _imageinBase64 = null;
-                _messageEntry.Text = null;
+                if (!failed)
+                {
+                    _imageinBase64 = null;
+                    _messageEntry.Text = null;
+                }
                 UserDialogs.Instance.HideHud();
                 DeleteOrSendInProgress = false;
                 // Broadcast mode has no conversation to reload, so after a successful post the page

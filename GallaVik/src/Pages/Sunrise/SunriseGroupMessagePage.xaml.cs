@@ -499,6 +499,8 @@ public partial class SunriseGroupMessagePage : ContentPage, INotifyPropertyChang
 
     public async void PostMessgaes()
     {
+        var failed = false;
+        var typed = _messageEntry?.Text;
         try
         {
             DeleteOrSendInProgress = true;
@@ -527,12 +529,13 @@ public partial class SunriseGroupMessagePage : ContentPage, INotifyPropertyChang
                 }};
                 }
 
-                // The editor is cleared before the request, so the text is gone even if the post
-                // fails.
+                // The editor is cleared before the request; if the post fails the catch puts the
+                // text back.
                 _messageEntry.Text = string.Empty;
 
                 await Task.Yield();
-                _objMessageResponseModel = await RestApi.Instance.PostWithGenericWrapper<Model.GenericWrapper<ResponseModel.MessageResponseModel>>(_baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(_objMessagePostResquestModel), _objMessageResponseModel);
+                // A failed call hands back null rather than an earlier reply, so it lands in the catch.
+                _objMessageResponseModel = await RestApi.Instance.PostWithGenericWrapper<Model.GenericWrapper<ResponseModel.MessageResponseModel>>(_baseUrl, true, objHeaderModel, JsonConvert.SerializeObject(_objMessagePostResquestModel), null);
                 // Push alerts go out only after a successful post and when the group has device
                 // tokens.
                 if (_objMessageResponseModel.StatusCode == GenericCodes.Success && GroupModel.Tokens != null)
@@ -575,16 +578,26 @@ public partial class SunriseGroupMessagePage : ContentPage, INotifyPropertyChang
         }
         catch
         {
-            // Do nothing
+            // The typed text and the attachment stay for another try.
+            failed = true;
+            _messageEntry.Text = typed;
+            DependencyService.Get<IToast>().ShowToast(AppResource.NetConnectionCheck);
         }
         finally
         {
-            _imageinBase64 = null;
-            LoadItems();
+            // A send that threw keeps the page as it is, so the reload does not replace the editor.
+            if (!failed)
+            {
+                _imageinBase64 = null;
+                LoadItems();
+            }
             this.ToolbarItems.Clear();
             listitemTapped.Clear();
-            _imageinBase64 = null;
-            _messageEntry.Text = null;
+            if (!failed)
+            {
+                _imageinBase64 = null;
+                _messageEntry.Text = null;
+            }
             UserDialogs.Instance.HideHud();
             DeleteOrSendInProgress = false;
         }
